@@ -1,0 +1,6 @@
+namespace SoldaVel.EntityMain.Invoice
+{
+    public class eInvoiceFiche: FicheGeneral.eFicheHeader
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SoldaVel.EntityMain.Invoice
+{
+    public class eInvoiceLine:SoldaVel.EntityMain.FicheGeneral.eFicheLine
+    {
+    }
+}

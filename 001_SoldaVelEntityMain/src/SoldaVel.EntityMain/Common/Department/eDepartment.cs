@@ -1,0 +1,31 @@
+namespace SoldaVel.EntityMain.Common.Department
+{
+    public class eDepartment
+    {
+        private int _NR;
+        public int NR
+        {
+            get { return _NR; }
+            set { _NR = value; }
+        }
+        private string _NAME;
+        public string NAME
+        {
+            get { return _NAME; }
+            set { _NAME = value; }
+        }
+        private int _FIRMNR;
+        public int FIRMNR
+        {
+            get { return _FIRMNR; }
+            set { _FIRMNR = value; }
+        }
+
+        public eDepartment()
+        {
+            this.NR = 0;
+            this.NAME = "";
+            this.FIRMNR = 0;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+namespace SoldaVel.EntityMain.Common.Offer
+{
+    public class eOfferConfirmOrClose
+    {
+        private string _RECNO;
+
+        public string RECNO
+        {
+            get { return _RECNO != null ? _RECNO : ""; }
+            set { _RECNO = value; }
+        }
+        private int _STATUS;
+
+        public int STATUS
+        {
+            get { return _STATUS; }
+            set { _STATUS = value; }
+        }
+        private string _REJECTCODE;
+
+        public string REJECTCODE
+        {
+            get { return _REJECTCODE != null ? _REJECTCODE : ""; }
+            set { _REJECTCODE = value; }
+        }
+
+        public eOfferConfirmOrClose()
+        {
+            this.RECNO = "";
+            this.STATUS = 0;
+            this.REJECTCODE = "";
+        }
+    }
+}

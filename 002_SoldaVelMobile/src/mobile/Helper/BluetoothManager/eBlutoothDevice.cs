@@ -1,0 +1,8 @@
+namespace SoldaVel.Mobile.Helper.BluetoothManager
+{
+    public class eBlutoothDevice
+    {
+        public string Name { get; set; }
+        public string MacAddress { get; set; }
+    }
+}
