@@ -1,6 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using SoldaVel.EntityMain.Report.Collection;
+using ePrintFicheHeader = SoldaVel.EntityMain.Report.FichePrint.eTempFicheHeader;
+using ePrintFicheLines = SoldaVel.EntityMain.Report.FichePrint.eTempFicheLines;
+using ePrintFicheVatTotals = SoldaVel.EntityMain.Report.FichePrint.eTempFicheVatTotals;
+using ePrintFicheGeneralDiscount = SoldaVel.EntityMain.Report.FichePrint.eTempFicheDiscounts;
 
 namespace SoldaVel.EntityMain.Printer.Objects.Bluetooth
 {
