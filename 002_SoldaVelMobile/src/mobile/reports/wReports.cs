@@ -16,7 +16,6 @@ using SoldaVel.Mobile.Model.Report.Customer.Collection.Collection;
 using SoldaVel.Mobile.Model.Report.Customer.Collection.Payment;
 using SoldaVel.Mobile.Model.Report.Customer.DailyTransaction;
 using SoldaVel.Mobile.Model.Report.Customer.Extre;
-using SoldaVel.Mobile.Model.Report.Customer.ExtreWithStock;
 using SoldaVel.Mobile.Model.Report.Customer.FicheCost;
 using SoldaVel.Mobile.Model.Report.Customer.NotSales;
 using SoldaVel.Mobile.Model.Report.Customer.TOPSALE_BUY;

@@ -4,7 +4,6 @@ using System.Linq;
 using SoldaVel.EntityMain.Currency;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
-using SoldaVel.Mobile.Model.Currency;
 using SQLite;
 using Xamarin.Forms;
 

@@ -1,7 +1,5 @@
 using SoldaVel.Mobile.Helper;
-using SoldaVel.Mobile.LanguageResource;
 using SoldaVel.Mobile.Model.lorlarixProcess;
-using SoldaVel.EntityMain.BaseEntity;
 using SoldaVel.EntityMain.Common.Branch;
 using SoldaVel.EntityMain.Common.Department;
 using SoldaVel.EntityMain.Common.Order;

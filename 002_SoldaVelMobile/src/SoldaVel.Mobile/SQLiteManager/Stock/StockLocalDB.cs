@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using SoldaVel.EntityMain.User;
 using SoldaVel.Mobile.Model.lorlarixProcess;
-using SoldaVel.EntityMain.User.Fiche;
 using SoldaVel.Mobile.SQLiteManager.General;
 using SoldaVel.EntityMain.Common.Warehouse;
 using SoldaVel.EntityMain.SalesCondition;

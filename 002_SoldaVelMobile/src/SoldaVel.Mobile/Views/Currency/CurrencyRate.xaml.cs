@@ -3,7 +3,6 @@ using SoldaVel.EntityMain.Currency;
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
-using SoldaVel.Mobile.Model.Currency;
 using SoldaVel.Mobile.SQLiteManager.Currency;
 using System;
 using System.Collections.Generic;

@@ -4,11 +4,6 @@ using System.Xml.Serialization;
 
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.CustomControls;
-using BusyIndicatorDemo;
-using SoldaVel.Mobile.RestCore;
-using SoldaVel.Entity.ServiceModel.Response.Sale.Fiche;
-using SoldaVel.Entity.ServiceModel.Model;
-using SoldaVel.Mobile.ViewModel.Fiche;
 
 namespace SoldaVel.Mobile.Views.Fiche
 {

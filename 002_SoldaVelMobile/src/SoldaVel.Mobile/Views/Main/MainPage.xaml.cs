@@ -1,7 +1,3 @@
-using SoldaVel.EntityMain.Worker;
-using SoldaVel.EntityMain.Worker.Main;
-using SoldaVel.Mobile.Helpers;
-using SoldaVel.Mobile.Worker.Main;
 using SoldaVel.Mobile.Worker.Menu;
 using Newtonsoft.Json;
 using Plugin.DeviceInfo;

@@ -1,4 +1,3 @@
-using SoldaVel.Mobile.Classes;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

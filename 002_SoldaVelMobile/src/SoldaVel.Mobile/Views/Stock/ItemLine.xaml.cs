@@ -4,7 +4,6 @@ using SoldaVel.Mobile.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SoldaVel.EntityMain.Stock;
-using SoldaVel.EntityMain.GeneralModels;
 using SoldaVel.Mobile.SQLiteManager.General;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model.lorlarixProcess.ItemLine;

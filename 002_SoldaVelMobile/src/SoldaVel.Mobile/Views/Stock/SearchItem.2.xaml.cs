@@ -1,7 +1,4 @@
 using SoldaVel.Mobile.CustomControls;
-using SoldaVel.Mobile.CrossPlatform;
-using SoldaVel.Mobile.Data;
-using SoldaVel.MobileServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;

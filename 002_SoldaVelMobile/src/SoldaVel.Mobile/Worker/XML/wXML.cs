@@ -2,7 +2,6 @@ namespace SoldaVel.Mobile.Worker.XML
 {
     using Xamarin.Forms;
     using System.Xml;
-    using SoldaVel.Mobile.Services.Visit;
     using SoldaVel.Mobile.Model.Visit;
     using Newtonsoft.Json;
     using SoldaVel.Mobile.Model;

@@ -3,7 +3,6 @@ using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model.UserMenu;
 using SoldaVel.Mobile.SQLiteManager.UserMenu;
 using SoldaVel.Mobile.Worker.Menu;
-using SoldaVel.Mobile.Worker.Setting;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;

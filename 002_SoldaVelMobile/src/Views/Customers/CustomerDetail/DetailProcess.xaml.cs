@@ -1,9 +1,7 @@
 using System;
 using Lottie.Forms;
 using SoldaVel.Mobile.CustomControls;
-using SoldaVel.Mobile.Models;
 using SoldaVel.Mobile.Services;
-using SoldaVel.Mobile.Tools;
 using Rg.Plugins.Popup.Extensions;
 using Syncfusion.SfBusyIndicator.XForms;
 using Xamarin.Forms;

@@ -1,15 +1,9 @@
 using Acr.UserDialogs;
-using SoldaVel.EntityMain.Login;
 using SoldaVel.EntityMain.Report;
-using SoldaVel.EntityMain.Scan;
 using SoldaVel.Mobile;
-using SoldaVel.Mobile.Database;
-using SoldaVel.Mobile.Dialog;
 using SoldaVel.Mobile.Model;
-using SoldaVel.Mobile.Widget;
 using SoldaVel.Mobile.Worker;
 using SoldaVel.Mobile.Worker.Reports;
-using SoldaVel.ViewModels.Reports.Export;
 using PCLStorage;
 using Syncfusion.SfBusyIndicator.XForms;
 using System;
@@ -19,13 +13,11 @@ using Xamarin.Essentials;
 using Device = Xamarin.Forms.Device;
 
 using IPath = System.IO.Path;
-using PWorker;
 using Xamarin.Forms;
 using SoldaVel.EntityMain.Report.FichePrint;
 using SoldaVel.EntityMain.Report.Collection;
 using Rg.Plugins.Popup.Extensions;
 using SoldaVel.Mobile.Services;
-using SoldaVel.EntityMain.Connection;
 
 namespace SoldaVel.Mobile.Helper.ShareDialog
 {

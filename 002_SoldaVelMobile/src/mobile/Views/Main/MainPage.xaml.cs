@@ -1,13 +1,5 @@
 using Acr.UserDialogs;
-using SoldaVel.Entity.Main.Enum;
-using SoldaVel.Infrastructure;
-using SoldaVel.Library;
-using SoldaVel.Library.Common;
-using SoldaVel.Library.Constant;
-using SoldaVel.Library.Enum;
 using SoldaVel.Library.Manager;
-using SoldaVel.Library.Model.Login;
-using SoldaVel.Mobile.Views.Account;
 using SoldaVel.Mobile.Worker.Menu;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.SfBusyIndicator.XForms;

@@ -1,4 +1,3 @@
-using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;
 using SoldaVel.Mobile.Model.lorlarixProcess.ItemLine;
 using SoldaVel.Mobile.Views.OrderDelivery;

@@ -5,8 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Helper;
-using SoldaVel.Mobile.Entity;
-using SoldaVel.Entity;
 using PCLStorage;
 using Syncfusion.SfBusyIndicator.XForms;
 using System.Threading.Tasks;

@@ -1,12 +1,9 @@
 using DevExpress.Mobile.Core.Internal;
 using SoldaVel.EntityMain.Stock;
 using SoldaVel.EntityMain.User;
-using SoldaVel.Mobile.AppContext;
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Helper;
-using SoldaVel.Mobile.Language;
 using SoldaVel.Mobile.Model.lorlarixProcess.ItemLine;
-using SoldaVel.Mobile.Services.Printer;
 using SoldaVel.Mobile.SQLiteManager.Fiche;
 using SoldaVel.Mobile.Worker.Fiche;
 using SoldaVel.Mobile.Worker.Stock;

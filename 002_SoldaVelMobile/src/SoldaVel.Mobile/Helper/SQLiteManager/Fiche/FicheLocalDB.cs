@@ -1,6 +1,5 @@
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
-using SoldaVel.Mobile.Model.ApiParameterModel;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;
 using SoldaVel.Mobile.Model.lorlarixProcess.ItemLine;
 using SoldaVel.Mobile.SQLiteManager.Customer;

@@ -1,6 +1,5 @@
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Helper;
-using SoldaVel.Src.Abstract;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,6 @@
 using SoldaVel.EntityMain.Report;
 using SoldaVel.EntityMain.User;
-using SoldaVel.EntityMain.Warehouse;
 using SoldaVel.Mobile.CustomControls;
-using SoldaVel.Mobile.Customizes;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;

@@ -7,7 +7,6 @@ using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.lorlarixProcess;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;
 using SoldaVel.Mobile.Model.lorlarixProcess.Stock;
-using SoldaVel.Mobile.Report.eClass;
 using SoldaVel.Mobile.Services.Fiche;
 using SoldaVel.Mobile.SQLiteManager.Fiche;
 using SoldaVel.Mobile.SQLiteManager.Stock;

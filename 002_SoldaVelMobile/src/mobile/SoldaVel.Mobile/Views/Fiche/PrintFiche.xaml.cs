@@ -3,7 +3,6 @@ using SoldaVel.EntityMain.Printer.Objects.Local;
 using SoldaVel.EntityMain.Report.FichePrint;
 using SoldaVel.EntityMain.Report.Order.TempFichePrint;
 using SoldaVel.EntityMain.User;
-using SoldaVel.Mobile.CustomControls.Alert;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Helper.BluetoothManager;
 using SoldaVel.Mobile.Helper.ShareDialog;

@@ -1,6 +1,5 @@
 using SoldaVel.EntityMain.Common.Licence;
 using SoldaVel.Mobile.Helper;
-using SoldaVel.Mobile.Views.Home;
 using SoldaVel.Mobile.Worker.User;
 using System;
 using Xamarin.Forms;

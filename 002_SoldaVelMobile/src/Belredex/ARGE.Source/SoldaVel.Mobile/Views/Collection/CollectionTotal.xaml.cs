@@ -3,7 +3,6 @@ using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.GPS;
 using SoldaVel.Mobile.Model.lorlarixProcess.Collection;
-using SoldaVel.Mobile.Model.lorlarixProcess.Sales;
 using SoldaVel.Mobile.Model.Rota;
 using SoldaVel.Mobile.Services.Fiche;
 using SoldaVel.Mobile.SQLiteManager.Collection;

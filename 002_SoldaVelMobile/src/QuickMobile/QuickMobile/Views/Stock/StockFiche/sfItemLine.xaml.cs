@@ -1,16 +1,10 @@
-using SoldaVel.EntityMain.Core;
-using SoldaVel.EntityMain.Cust;
-using SoldaVel.EntityMain.Enums;
-using SoldaVel.EntityMain.General;
 using SoldaVel.EntityMain.Stock;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
-using SoldaVel.Mobile.Model.lorlarixProcess.Core;
 using SoldaVel.Mobile.Model.lorlarixProcess.Stock;
 using SoldaVel.Mobile.SQLiteManager.Fiche;
 using SoldaVel.Mobile.SQLiteManager.General;
 using SoldaVel.Mobile.Worker.Fiche;
-using SoldaVel.Mobile.Worker.General;
 using SoldaVel.Mobile.Worker.Stock;
 using System;
 using System.Threading.Tasks;

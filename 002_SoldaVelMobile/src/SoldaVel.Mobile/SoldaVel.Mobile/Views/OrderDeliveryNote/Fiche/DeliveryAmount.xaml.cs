@@ -1,13 +1,10 @@
 using Acr.UserDialogs;
-using SoldaVel.EntityMain.Sap;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Plugin.DeviceInfo;
 using SoldaVel.Mobile.CustomControls;
-using SoldaVel.Mobile.ViewModels.OrderDelivery.Fiche;
 using Rg.Plugins.Popup.Services;
-using SoldaVel.Mobile.Views.OrderDeliveryNote.Fiche;
 
 namespace SoldaVel.Mobile.Views.OrderDelivery.Fiche
 {

@@ -1,4 +1,3 @@
-using SoldaVel.EntityMain.Log;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model.LocalDB;
 using SQLite;

@@ -1,11 +1,8 @@
-using SoldaVel.EntityMain.Artis;
-using SoldaVel.EntityMain.Log;
 using SoldaVel.EntityMain.Picture;
 using SoldaVel.EntityMain.Stock;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.LocalDB;
-using SoldaVel.Mobile.Model.Stock;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SoldaVel.EntityMain.Log;
 using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.Rota;
 using System;
@@ -8,7 +7,6 @@ using System.Linq;
 using Xamarin.Forms;
 using SoldaVel.Mobile.Helper;
 using SQLite;
-using SoldaVel.EntityMain.Rota;
 
 namespace SoldaVel.Mobile.SQLiteManager.Rota
 {

@@ -1,7 +1,6 @@
 using SoldaVel.EntityMain.Common.Licence;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
-using SoldaVel.Mobile.Resources.Languages;
 using SoldaVel.Mobile.Services;
 using SoldaVel.Mobile.SQLiteManager;
 using SoldaVel.Mobile.Worker.User;

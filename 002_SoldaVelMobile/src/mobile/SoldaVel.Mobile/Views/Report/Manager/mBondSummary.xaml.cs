@@ -1,6 +1,5 @@
 using SoldaVel.Mobile.Helper;
 using SoldaVel.EntityMain.Report;
-using SoldaVel.Mobile.Model.Report.Customer.Collection;
 using SoldaVel.Mobile.Model.Report.Manager;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,12 @@
 using SoldaVel.EntityMain;
 using SoldaVel.EntityMain.Report.FichePrint;
 using SoldaVel.EntityMain.Stock;
-using SoldaVel.Mobile.ConstantData;
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;
-using SoldaVel.Mobile.Resource.Languages;
 using SoldaVel.Mobile.SQLiteManager.Fiche;
 using SoldaVel.Mobile.SQLiteManager.General;
 using SoldaVel.Mobile.Worker.Fiche;
-using SoldaVel.Mobile.Worker.Report;
 using System;
 using System.Collections.Generic;
 using System.Linq;

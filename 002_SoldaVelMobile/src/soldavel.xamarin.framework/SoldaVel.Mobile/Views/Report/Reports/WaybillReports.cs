@@ -1,5 +1,4 @@
 using SoldaVel.EntityMain.Report;
-using SoldaVel.Mobile.Worker.Basket;
 using SoldaVel.Mobile.Worker.Menu;
 using SoldaVel.Mobile.Worker.Reports;
 using Rg.Plugins.Popup.Extensions;

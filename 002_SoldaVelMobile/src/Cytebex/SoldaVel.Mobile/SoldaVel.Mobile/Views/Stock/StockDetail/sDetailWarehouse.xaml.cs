@@ -1,7 +1,5 @@
 using SoldaVel.EntityMain.Stock;
-using SoldaVel.Library;
 using SoldaVel.Mobile.CustomControls;
-using SoldaVel.Mobile.Views.Stock.StockTransactions;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Model.lorlarixProcess.Stock;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;

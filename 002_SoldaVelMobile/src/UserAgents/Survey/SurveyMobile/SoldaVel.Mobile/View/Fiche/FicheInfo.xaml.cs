@@ -1,6 +1,5 @@
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;
-using SoldaVel.Mobile.ViewModel.Fiche;
 using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.Fiche

@@ -1,14 +1,11 @@
 using Acr.UserDialogs;
 using SoldaVel.EntityMain.User;
-using SoldaVel.Mobile.Components.Common;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;
-using SoldaVel.Mobile.Services.Media;
 using SoldaVel.Mobile.SQLiteManager.Fiche;
 using SoldaVel.Mobile.SQLiteManager.General;
 using SoldaVel.Mobile.Worker.Fiche;
-using SoldaVel.Mobile.ZXing;
 using Newtonsoft.Json;
 using Plugin.SimpleAudioPlayer;
 using Syncfusion.XForms.Buttons;

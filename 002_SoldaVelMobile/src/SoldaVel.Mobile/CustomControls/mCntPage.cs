@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace SoldaVel.Mobile.CustomControls
+{
+    public class mCntPage : ContentPage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace SoldaVel.Mobile.Helper
+{
+    public interface ISqLiteConnection
+    {
+        SQLiteConnection GetSqLiteConnection(string folderPath, string dbFileName);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SoldaVel.Mobile.Helper
+{
+    public class WorkerBase : IDisposable
+    {
+        public virtual void Dispose()
+        {
+        }
+    }
+}

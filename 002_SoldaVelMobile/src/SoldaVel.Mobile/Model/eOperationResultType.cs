@@ -1,0 +1,8 @@
+namespace SoldaVel.Mobile.Model
+{
+    public enum eOperationResultType
+    {
+        Succeeded,
+        Failed
+    }
+}
