@@ -131,7 +131,6 @@ namespace Xamarin.Forms
 
         void INameScope.UnregisterName(string name) => GetNameScope()?.UnregisterName(name);
 
-        // dynamic resources
         static readonly List<WeakReference<Element>> DynamicHolders = new List<WeakReference<Element>>();
 
         static Element()

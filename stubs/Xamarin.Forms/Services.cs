@@ -73,7 +73,7 @@ namespace Xamarin.Forms
                 case NamedSize.Title: return 24;
                 case NamedSize.Subtitle: return 16;
                 case NamedSize.Caption: return 12;
-                default: return typeof(Button).IsAssignableFrom(targetElementType) ? 14 : 14;
+                default: return 14;
             }
         }
 
