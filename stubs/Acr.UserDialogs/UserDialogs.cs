@@ -157,7 +157,7 @@ namespace Acr.UserDialogs
         internal static void Notice(string text)
         {
             lock (gate)
-                if (notices.LastOrDefault() != text)
+                if (!text.StartsWith("progress", StringComparison.Ordinal) || notices.LastOrDefault() != text)
                     notices.Add(text);
         }
 

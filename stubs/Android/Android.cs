@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android: the few Android types the Android head (Resource designer, MainActivity) uses.
+// Stand-in for Mono.Android: the few Android types the Android head uses (Resource designer, MainActivity, Bluetooth printing: bytes sent to a paired device land in a file under HOME/bluetooth).
 using System;
 
 namespace Android.Runtime
@@ -73,5 +73,66 @@ namespace Android.App
         public void PerformCreate(Bundle savedInstanceState) { OnCreate(savedInstanceState); }
         public void PerformStart() { OnStart(); OnResume(); }
         public void PerformStop() { OnPause(); OnStop(); }
+    }
+}
+
+namespace Java.Util
+{
+    public sealed class UUID
+    {
+        readonly string value;
+        UUID(string value) { this.value = value; }
+        public static UUID FromString(string value) => new UUID(value.ToLowerInvariant());
+        public override string ToString() => value;
+    }
+}
+
+namespace Android.Bluetooth
+{
+    using System.Collections.Generic;
+    using System.IO;
+
+    public class BluetoothAdapter
+    {
+        public static BluetoothAdapter DefaultAdapter { get; set; } = new BluetoothAdapter();
+        public bool IsEnabled { get; set; } = true;
+        public List<BluetoothDevice> PairedDevices { get; } = new List<BluetoothDevice> { new BluetoothDevice("SoldaVel BT Printer", "00:11:22:33:44:55") };
+        public ICollection<BluetoothDevice> BondedDevices => IsEnabled ? PairedDevices.ToArray() : new BluetoothDevice[0];
+        public bool Enable() { IsEnabled = true; return true; }
+    }
+
+    public class BluetoothDevice
+    {
+        public BluetoothDevice(string name, string address) { Name = name; Address = address; }
+        public string Name { get; }
+        public string Address { get; }
+        public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
+    }
+
+    public class BluetoothSocket : IDisposable
+    {
+        readonly BluetoothDevice device;
+        internal BluetoothSocket(BluetoothDevice device) { this.device = device; }
+        public bool IsConnected { get; private set; }
+        public Stream OutputStream { get; private set; }
+
+        public void Connect()
+        {
+            if (!BluetoothAdapter.DefaultAdapter.IsEnabled || !BluetoothAdapter.DefaultAdapter.PairedDevices.Contains(device))
+                throw new IOException("read failed, socket might closed or timeout");
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? ".", "bluetooth");
+            Directory.CreateDirectory(folder);
+            OutputStream = new FileStream(Path.Combine(folder, device.Address.Replace(":", "") + ".bin"), FileMode.Append, FileAccess.Write);
+            IsConnected = true;
+        }
+
+        public void Close()
+        {
+            OutputStream?.Dispose();
+            OutputStream = null;
+            IsConnected = false;
+        }
+
+        public void Dispose() => Close();
     }
 }

@@ -1,3 +1,4 @@
+// The phone: the commands (tap, type, pick, toggle, date, row, answer, scan, back) run on the UI thread.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,24 +34,28 @@ namespace SoldaVel.Phone
                 case "type": Invoke(() => Type(name, arg)); break;
                 case "enter": Invoke(() => With<Entry>(name, e => e.SendCompleted())); break;
                 case "pick": Invoke(() => Pick(name, arg)); break;
-                case "toggle": Invoke(() => With<Switch>(name, s => s.IsToggled = !s.IsToggled)); break;
+                case "toggle": Invoke(() => Toggle(name)); break;
                 case "date": Invoke(() => SetDate(name, arg)); break;
                 case "row": Invoke(() => TapRow(name, arg)); break;
                 case "answer": Invoke(() => Answer(rest)); break;
-                case "scan": Scan(rest); break;
+                case "scan": Invoke(() => Scan(rest)); break;
                 case "back": Invoke(Back); break;
                 default: Note("unknown command: " + line); break;
             }
             WaitIdle();
-            Invoke(LayoutPages);
             return Screen();
         }
 
-        void LayoutPages()
+        bool LayoutPages()
         {
-            foreach (Page page in Chain())
+            bool any = false;
+            foreach (Page page in Chain().Concat(ScreenPages()).Distinct().ToList())
                 if (page.Width <= 0)
+                {
                     page.Layout(new Rectangle(0, 0, 360, 640));
+                    any = true;
+                }
+            return any;
         }
 
         List<Page> ScreenPages()
@@ -88,6 +93,8 @@ namespace SoldaVel.Phone
                     list.Add(child);
                     if (row != null)
                         rows[child] = row;
+                    if (child is Cell)
+                        continue;
                     if (child is ListView lv)
                     {
                         var cells = lv.TemplatedItems.ToList();
@@ -103,8 +110,7 @@ namespace SoldaVel.Phone
                             }
                         }
                     }
-                    else
-                        Walk(child, row);
+                    Walk(child, row);
                 }
             }
             foreach (Page page in ScreenPages())
@@ -189,9 +195,8 @@ namespace SoldaVel.Phone
             switch (target)
             {
                 case Button button: button.SendClicked(); return;
-                case Entry entry: entry.Focus(); return;
-                case Editor editor: editor.Focus(); return;
-                case SearchBar search: search.Focus(); return;
+                case ImageButton imageButton: imageButton.SendClicked(); return;
+                case InputView input: input.Focus(); return;
             }
             for (Element e = target; e != null && !(e is Page) && !(e is Cell); e = e.Parent)
             {
@@ -292,14 +297,30 @@ namespace SoldaVel.Phone
                 Note(name + " is disabled");
                 return;
             }
-            switch (element)
+            if (!(element is InputView input) || input.IsReadOnly)
             {
-                case Entry entry: entry.Text = text; break;
-                case Editor editor: editor.Text = text; break;
-                case SearchBar search: search.Text = text; break;
-                default: Note(name + " is not a text field"); return;
+                Note(name + " is not an editable text field");
+                return;
             }
-            element.Unfocus();
+            input.Text = text;
+            input.Unfocus();
+        }
+
+        void Toggle(string name)
+        {
+            if (DialogBlocks())
+                return;
+            var element = Named<VisualElement>(name);
+            if (element == null)
+                return;
+            if (!Enabled(element))
+                Note(name + " is disabled");
+            else if (element is Switch sw)
+                sw.IsToggled = !sw.IsToggled;
+            else if (element is CheckBox check)
+                check.IsChecked = !check.IsChecked;
+            else
+                Note(name + " is not a switch");
         }
 
         void Pick(string name, string key)
@@ -354,14 +375,11 @@ namespace SoldaVel.Phone
 
         void Scan(string code)
         {
+            PendingScan = null;
+            if (Mim.Barcode.ScannerFeed.Scan(code) || ZXing.Mobile.ScannerFeed.Scan(code))
+                return;
             PendingScan = code;
-            AppContext.SetData("Phone.PendingScan", code);
-            if (AppContext.GetData("Phone.ScanHandler") is Action<string> handler)
-            {
-                PendingScan = null;
-                AppContext.SetData("Phone.PendingScan", null);
-                Invoke(() => handler(code));
-            }
+            Note("no camera is reading; the code waits in PendingScan: " + code);
         }
 
         void Back()
@@ -373,12 +391,8 @@ namespace SoldaVel.Phone
                 return;
             }
             Page main = Application.Current?.MainPage;
-            var popups = PopupStack?.Invoke();
-            if (popups != null && popups.Count > 0)
-            {
-                popups[popups.Count - 1].SendBackButtonPressed();
+            if (Rg.Plugins.Popup.Popup.SendBackPressed())
                 return;
-            }
             var modal = main?.Navigation.ModalStack;
             Page top = modal != null && modal.Count > 0 ? modal[modal.Count - 1] : main;
             if (top == null || top.SendBackButtonPressed())

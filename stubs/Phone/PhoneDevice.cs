@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using Acr.UserDialogs;
 using Android.App;
+using Activity = Android.App.Activity;
 using Plugin.DeviceInfo;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -39,14 +40,16 @@ namespace SoldaVel.Phone
         }
 
         public static string PendingScan { get; set; }
-        public static Func<IReadOnlyList<Page>> PopupStack { get; set; }
+        public static Func<IReadOnlyList<Page>> PopupStack { get; set; } = () => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack;
         public static List<Func<Element, string>> Describers { get; } = new List<Func<Element, string>>();
 
         public string DataFolder { get; }
+        public string PersonalFolder => Path.Combine(DataFolder, "Documents");
         public string DeviceId { get; set; } = "android-0001";
         public string Model { get; set; } = "SoldaVel Phone";
         public double Latitude { get; set; } = 41.0082;
         public double Longitude { get; set; } = 28.9784;
+        public string Culture { get; set; } = "tr-TR";
         public TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(60);
         public TimeSpan Settle { get; set; } = TimeSpan.FromMilliseconds(150);
         public Activity Activity { get; private set; }
@@ -57,19 +60,18 @@ namespace SoldaVel.Phone
         {
             if (ui != null)
                 throw new InvalidOperationException("The phone is already started.");
-            Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("HOME", DataFolder);
+            Directory.CreateDirectory(PersonalFolder);
             DeviceSettings.Id = DeviceId;
             DeviceSettings.Model = Model;
             StandInDevice.Latitude = Latitude;
             StandInDevice.Longitude = Longitude;
             StandInDevice.ClearLog();
-            AppContext.SetData("Phone.ScanHandler", null);
             PendingScan = null;
             UserDialogs.Reset();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => AddDialog(new XfDialog { Alert = args }));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => AddDialog(new XfDialog { Sheet = args }));
-            ui = new UiThread(e => AddError(e));
+            ui = new UiThread(e => AddError(e), string.IsNullOrEmpty(Culture) ? null : new CultureInfo(Culture));
             Type launcher = typeof(SoldaVel.Mobile.Droid.Resource).Assembly.GetTypes()
                 .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No activity with MainLauncher = true in SoldaVel.Mobile.Android.");
@@ -101,7 +103,7 @@ namespace SoldaVel.Phone
         static string Where(Exception e)
         {
             string frame = e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Contains("SoldaVel.Mobile"));
-            return frame == null ? "" : " (" + frame + ")";
+            return frame == null ? "" : " (" + System.Text.RegularExpressions.Regex.Replace(frame, @" in .*[/\\]", " in ") + ")";
         }
 
         void Note(string text)
@@ -117,14 +119,23 @@ namespace SoldaVel.Phone
 
         public void Invoke(Action action)
         {
-            try
+            if (ui.IsUiThread)
             {
-                ui.Send(_ => action(), null);
+                action();
+                return;
             }
-            catch (Exception e)
+            Exception error = null;
+            var done = new ManualResetEventSlim();
+            ui.Post(_ =>
             {
-                AddError(e);
-            }
+                try { action(); }
+                catch (Exception e) { error = e; }
+                finally { done.Set(); }
+            }, null);
+            if (!done.Wait(IdleTimeout))
+                Note("the UI thread is blocked");
+            else if (error != null)
+                AddError(error);
         }
 
         public T Invoke<T>(Func<T> func)
@@ -154,6 +165,8 @@ namespace SoldaVel.Phone
             {
                 if (IsIdle)
                 {
+                    if (!DialogOpen && Invoke(LayoutPages))
+                        continue;
                     long work = ui.Work;
                     Thread.Sleep(Settle);
                     if (IsIdle && ui.Work == work)
@@ -167,6 +180,8 @@ namespace SoldaVel.Phone
         }
 
         public Page TopPage => Invoke(() => Chain().LastOrDefault());
+
+        public Element Find(string nameOrText) => Invoke(() => Find(nameOrText, new Dictionary<Element, Row>()));
 
         Page RootPage()
         {

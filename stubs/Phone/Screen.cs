@@ -1,3 +1,4 @@
+// The phone: how it prints the screen (top page or popup, its elements, toasts, errors and the open dialog).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -87,7 +88,8 @@ namespace SoldaVel.Phone
 
         static void Header(Page page, StringBuilder sb)
         {
-            sb.AppendLine(string.IsNullOrEmpty(page.Title) ? "== " + page.GetType().Name : "== " + page.Title + " (" + page.GetType().Name + ")");
+            string kind = page is Rg.Plugins.Popup.Pages.PopupPage ? "popup " : "";
+            sb.AppendLine(string.IsNullOrEmpty(page.Title) ? "== " + kind + page.GetType().Name : "== " + kind + page.Title + " (" + page.GetType().Name + ")");
         }
 
         static bool Shown(Element e) => !(e is VisualElement v) || v.IsVisible;
@@ -107,7 +109,7 @@ namespace SoldaVel.Phone
                     for (int i = 0; i < cells.Count; i++)
                         sb.AppendLine("  [" + i + "] " + RowText(cells[i]));
                 }
-                else
+                if (!(child is Cell))
                     Walk(child, sb);
             }
         }
@@ -129,17 +131,19 @@ namespace SoldaVel.Phone
             switch (e)
             {
                 case Label label:
-                    return string.IsNullOrWhiteSpace(label.Text) ? null : "label: " + OneLine(label.Text);
-                case Entry entry:
-                    return "entry" + n + ": " + Value(entry.Text, entry.Placeholder) + (entry.IsPassword ? " (password)" : "") + off;
-                case Editor editor:
-                    return "editor" + n + ": " + Value(editor.Text, editor.Placeholder) + off;
-                case SearchBar search:
-                    return "search" + n + ": " + Value(search.Text, search.Placeholder) + off;
+                    string text = LabelText(label);
+                    return string.IsNullOrWhiteSpace(text) ? null : "label: " + OneLine(text);
+                case InputView input:
+                    string kind = input is Entry ? "entry" : input is Editor ? "editor" : input is SearchBar ? "search" : "input";
+                    return kind + n + ": " + Value(input.Text, input.Placeholder) + (input is Entry { IsPassword: true } ? " (password)" : "") + (input.IsReadOnly ? " (read-only)" : "") + off;
                 case Button button:
                     return "button" + n + ": " + button.Text + off;
                 case Switch sw:
                     return "switch" + n + ": " + (sw.IsToggled ? "on" : "off") + off;
+                case CheckBox check:
+                    return "check" + n + ": " + (check.IsChecked ? "on" : "off") + off;
+                case ImageButton imageButton:
+                    return "imagebutton" + n + off;
                 case Picker picker:
                     var items = PickerItems(picker);
                     string selected = picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "[" + picker.Title + "]";
@@ -150,6 +154,8 @@ namespace SoldaVel.Phone
                     return indicator.IsRunning ? "busy" + n : null;
                 case ListView list:
                     return "list" + n + ": " + list.TemplatedItems.Count + " rows";
+                case View camera when camera.GetType().Name == "BarcodeScanner" || camera.GetType().Name == "ZXingScannerView":
+                    return "camera" + n + off;
                 case Image image:
                     return n != "" && Tappable(image) ? "image" + n + off : null;
                 case View view:
@@ -157,6 +163,8 @@ namespace SoldaVel.Phone
             }
             return null;
         }
+
+        static string LabelText(Label label) => string.IsNullOrEmpty(label.Text) ? label.FormattedText?.ToString() : label.Text;
 
         static string Value(string text, string placeholder) => string.IsNullOrEmpty(text) ? "[" + placeholder + "]" : OneLine(text);
 
@@ -203,11 +211,12 @@ namespace SoldaVel.Phone
         {
             if (!Shown(e))
                 yield break;
-            if (e is Label label && !string.IsNullOrWhiteSpace(label.Text))
-                yield return OneLine(label.Text);
+            string text = e is Label label ? LabelText(label) : null;
+            if (!string.IsNullOrWhiteSpace(text))
+                yield return OneLine(text);
             foreach (Element child in e.LogicalChildren.ToList())
-                foreach (string text in Labels(child))
-                    yield return text;
+                foreach (string inner in Labels(child))
+                    yield return inner;
         }
 
         sealed class Dialog

@@ -13,10 +13,15 @@ namespace SoldaVel.Phone
         int queued, pending;
         long work;
 
-        public UiThread(Action<Exception> onError)
+        public UiThread(Action<Exception> onError, System.Globalization.CultureInfo culture = null)
         {
             OnError = onError;
             thread = new Thread(Loop) { IsBackground = true, Name = "UI thread" };
+            if (culture != null)
+            {
+                thread.CurrentCulture = culture;
+                thread.CurrentUICulture = culture;
+            }
             thread.Start();
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Rg.Plugins.Popup: PopupPage, a ContentPage shown above the navigation stack by PopupNavigation.
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Contracts;
@@ -23,8 +24,6 @@ namespace Rg.Plugins.Popup.Pages
         public bool CloseWhenBackgroundIsClicked { get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty); set => SetValue(CloseWhenBackgroundIsClickedProperty, value); }
 
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
-
-        protected override bool OnBackButtonPressed() => false;
 
         // Device side: the user touched the dimmed area around the popup.
         public async Task SendBackgroundClick()

@@ -31,23 +31,21 @@ namespace Xamarin.Forms.Platform.Android
             if (Application.Current != application)
                 Application.Current = application;
             application.SendStart();
-            Page page = application.MainPage;
-            for (Page p = page; p != null; p = Inner(p))
-                p.SendAppearing();
-            page?.Layout(new Rectangle(0, 0, 360, 640));
+            application.MainPage?.SendAppearing();
+            for (Page page = application.MainPage; page != null; page = Inner(page))
+                page.Layout(new Rectangle(0, 0, 360, 640));
         }
 
         static Page Inner(Page page)
         {
-            if (page is NavigationPage nav)
-                return nav.CurrentPage;
-            if (page is MasterDetailPage md)
-                return md.Detail;
-            if (page is TabbedPage tabs)
-                return tabs.CurrentPage;
-            if (page is CarouselPage carousel)
-                return carousel.CurrentPage;
-            return null;
+            switch (page)
+            {
+                case NavigationPage nav: return nav.CurrentPage;
+                case MasterDetailPage md: return md.Detail;
+                case TabbedPage tabs: return tabs.CurrentPage;
+                case CarouselPage carousel: return carousel.CurrentPage;
+                default: return null;
+            }
         }
 
         public override void OnBackPressed()

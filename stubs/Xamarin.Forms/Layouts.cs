@@ -208,7 +208,7 @@ namespace Xamarin.Forms
             public void Add(View view, Constraint xConstraint = null, Constraint yConstraint = null, Constraint widthConstraint = null, Constraint heightConstraint = null)
             {
                 SetXConstraint(view, xConstraint); SetYConstraint(view, yConstraint); SetWidthConstraint(view, widthConstraint); SetHeightConstraint(view, heightConstraint);
-                Add(view);
+                base.Add(view);
             }
         }
     }

@@ -26,8 +26,8 @@ namespace SoldaVel.Mobile.Helper
     {
         public enum eStatus
         {
-            LoadFormat,
-            eTransfer
+            LoadFormat = 1,
+            eTransfer = 2
         }
 
         public static eUser ActiveUser { get; set; }
@@ -125,7 +125,7 @@ namespace SoldaVel.Mobile.Helper
         #region Klasörler
         public static string LoginDBPath()
         {
-            return Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            return Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
         }
 
         public static string CompanyInfo()

@@ -53,7 +53,7 @@ namespace SoldaVel.Mobile.Views.Customers
 			{
 				sData.ShortMessage("Konum servisine ulaşılamadı.Servisin aktif olduğundan emin olun.");
 			}			
-			var map = new Map
+			var map = new Xamarin.Forms.Maps.Map
 			{				
 				HasScrollEnabled = true,
 				HasZoomEnabled = true,

@@ -29,7 +29,6 @@ namespace SoldaVel.Mobile.Views.Fiche
     /// <summary>
     /// Fiş Toplamları Sayfası.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FicheTotal : mCntPage
     {
         public void showTotals(eTempFiche Fiche)

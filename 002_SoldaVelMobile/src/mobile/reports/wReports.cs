@@ -33,6 +33,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using eGpsTrack = SoldaVel.Mobile.Model.GPS.eGpsTrack;
 
 namespace SoldaVel.Mobile.Worker.Reports
 {
@@ -235,6 +236,26 @@ namespace SoldaVel.Mobile.Worker.Reports
             var _o = new ServiceObject<IList<eCPaymentReport>>();
             var _model = new { Parameters, Company = sData.Company };
             return await _o.GetData(40, "Report/YapilacakOdemeler", _model);
+        }
+
+        /// <summary>
+        /// Tahsilat Detay Listesi
+        /// </summary>
+        public async Task<eOperationResult<IList<eCColDetailReport>>> customerCollectionDetail(eReportParameter Parameters)
+        {
+            var _o = new ServiceObject<IList<eCColDetailReport>>();
+            var _model = new { Parameters, Company = sData.Company };
+            return await _o.GetData(40, "Report/TahsilatDetayListe", _model);
+        }
+
+        /// <summary>
+        /// Tahsilat Özet Listesi
+        /// </summary>
+        public async Task<eOperationResult<IList<eCColSummaryReport>>> customerCollectionSummary(eReportParameter Parameters)
+        {
+            var _o = new ServiceObject<IList<eCColSummaryReport>>();
+            var _model = new { Parameters, Company = sData.Company };
+            return await _o.GetData(40, "Report/TahsilatOzetListe", _model);
         }
         #endregion
 

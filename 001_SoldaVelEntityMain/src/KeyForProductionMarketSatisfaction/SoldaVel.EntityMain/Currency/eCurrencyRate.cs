@@ -4,6 +4,7 @@ namespace SoldaVel.EntityMain.Currency
 {
     public class eCurrencyRate
     {
+        private int _ID;
         private string _CURDATE;
         private int _CURNUMBER;
         private string _CURCODE;
@@ -17,6 +18,12 @@ namespace SoldaVel.EntityMain.Currency
             _CURCODE = "";
             _CURNAME = "";
             _CURVALUE = 0d;
+        }
+
+        public int ID
+        {
+            get { return _ID; }
+            set { _ID = value; }
         }
 
         public string CURDATE

@@ -28,14 +28,8 @@ using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.Stock
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchItem : mCntPage
     {
-        IList<eStockGroup> itemGroupList = null;
-        private eAuthorization Auth = null;
-
-        ISimpleAudioPlayer successSound;
-
         private async void SetItemFromBarcode(eStockCard tCard)
         {
             using (wStockManager wsm = new wStockManager())
@@ -149,8 +143,6 @@ namespace SoldaVel.Mobile.Views.Stock
                 }
             }
         }
-
-        int _Source = 0;
 
         private async void btnSearchByCamera_Clicked(object sender, EventArgs e)
         {

@@ -17,6 +17,8 @@ namespace SoldaVel.Mobile.SQLiteManager.Currency
         {
             string TheDBFileName = "Currency.db3";
             _sqLiteConnection = DependencyService.Get<ISqLiteConnection>().GetSqLiteConnection(sData.CompanyDBPath(), TheDBFileName);
+            lock (locker)
+                _sqLiteConnection.CreateTable<eCurrencyRate>(CreateFlags.ImplicitPK | CreateFlags.AutoIncPK);
         }
 
         public List<eCurrencyCode> GetCurrencyCodes()

@@ -19,5 +19,12 @@ namespace SoldaVel.Mobile.Services.User
             ServiceObject<eDeviceLicence> _Service = new ServiceObject<eDeviceLicence>();
             return await _Service.GetData(15, "User/CheckDeviceLicence", Licence);
         }
+
+        public async Task<eOperationResult<bool>> SaveGPS(Model.GPS.eGpsTrack Track)
+        {
+            object _Parameters = new { MyCompany = sData.Company, MyTrack = Track };
+            ServiceObject<bool> _Service = new ServiceObject<bool>();
+            return await _Service.GetData(30, "User/SaveGPS", _Parameters);
+        }
     }
 }

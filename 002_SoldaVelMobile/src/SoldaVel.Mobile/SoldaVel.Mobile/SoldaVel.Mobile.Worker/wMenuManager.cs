@@ -1180,7 +1180,7 @@ namespace SoldaVel.Mobile.Worker.Menu
 				p.EmailAddress = _Card.CardDefination.EMAIL;
 			}
 
-			p.ReportName = "CariStokTercih";
+			p.ReportName = "CariStokTercihSatis";
 			await Navigation.PushAsync(new CustomerParameters(p));
 		}
 
@@ -1200,7 +1200,7 @@ namespace SoldaVel.Mobile.Worker.Menu
 				p.EmailAddress = _Card.CardDefination.EMAIL;
 			}
 
-			p.ReportName = "CariStokTercih";
+			p.ReportName = "CariStokTercihAlim";
 			await Navigation.PushAsync(new CustomerParameters(p));
 		}
 
@@ -1391,6 +1391,7 @@ namespace SoldaVel.Mobile.Worker.Menu
 		/// <param name="_Card"></param>
 		public async void FisMaliyet_OnClick(eCustomerCard _Card, INavigation Navigation)
         {
+			await CompletedInvoice_OnClick(Navigation);
 		}
 		#endregion
 

@@ -181,15 +181,8 @@ namespace SoldaVel.Mobile.Views.Camera
                     else
                       if (_Source == -1)
                     {
-                        if (MenuAddInDetailPage.Instance != null)
-                        {
-                            MessagingCenter.Send(MenuAddInDetailPage.Instance, "scannerMap", e.Barcode);
-                        }
-
-                        else
-                        {
-                            MessagingCenter.Send(NewSalesOrderPage.Instance, "scannerMap", e.Barcode);
-                        }
+                        MessagingCenter.Send<CameraPage, string>(this, "scannerSerialKey", e.Barcode);
+                        Rg.Plugins.Popup.Extensions.NavigationExtension.PopPopupAsync(this.Navigation, true);
                         return;
                     }
 

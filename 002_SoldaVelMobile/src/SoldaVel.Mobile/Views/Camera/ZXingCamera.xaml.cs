@@ -1,5 +1,6 @@
 using SoldaVel.EntityMain;
 using Plugin.SimpleAudioPlayer;
+using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using System;
 using System.IO;

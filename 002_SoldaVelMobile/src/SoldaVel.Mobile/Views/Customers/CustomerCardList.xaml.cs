@@ -374,6 +374,30 @@ namespace SoldaVel.Mobile.Views.Customers
             await Navigation.PushAsync(new Customers.NewCustomer());
         }
 
+        private void viewCustomerCardList_Appearing(object sender, EventArgs e)
+        {
+            ViewCell cell = sender as ViewCell;
+            eCustomerCardDefination item = cell == null ? null : cell.BindingContext as eCustomerCardDefination;
+            if (item == null)
+                return;
+            Label lblBalance = cell.FindByName<Label>("lblCustomerBalance");
+            Label lblBalanceDetail = cell.FindByName<Label>("lblCustomerBalanceDetail");
+            if (lblBalance != null)
+                lblBalance.IsVisible = _Auth.ShowCustomerBalance;
+            if (lblBalanceDetail != null)
+            {
+                List<string> balances = new List<string>();
+                if (!string.IsNullOrWhiteSpace(item.CURRENCY1CODE) && item.CURRENCY1BALANCE != 0)
+                    balances.Add(item.CURRENCY1CODE + " : " + sData.convertStringFromDouble(sData.TotalDecimal(), item.CURRENCY1BALANCE));
+                if (!string.IsNullOrWhiteSpace(item.CURRENCY2CODE) && item.CURRENCY2BALANCE != 0)
+                    balances.Add(item.CURRENCY2CODE + " : " + sData.convertStringFromDouble(sData.TotalDecimal(), item.CURRENCY2BALANCE));
+                if (!string.IsNullOrWhiteSpace(item.CURRENCY3CODE) && item.CURRENCY3BALANCE != 0)
+                    balances.Add(item.CURRENCY3CODE + " : " + sData.convertStringFromDouble(sData.TotalDecimal(), item.CURRENCY3BALANCE));
+                lblBalanceDetail.Text = string.Join("  ", balances);
+                lblBalanceDetail.IsVisible = _Auth.ShowCustomerBalanceDetail && balances.Count > 0;
+            }
+        }
+
         private void lstCustomerCard_Refreshing(object sender, EventArgs e)
         {
             GetCustomerList(txtSearchBar.Text);

@@ -12,7 +12,6 @@ using Rg.Plugins.Popup.Services;
 
 namespace SoldaVel.Mobile.Views.Main
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
         private async void gridMenuClick(object sender, EventArgs e)

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.OrderDelivery
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class popOrderDetail : PopupPage
 	{
         public popOrderDetail()

@@ -445,7 +445,7 @@ namespace SoldaVel.Mobile.Views.Report
                         sData.ShortMessage("Cari kodu boş bırakılamaz..");
                         return;
                     }
-                    await Navigation.PushAsync(new ReportPage(_Parameters, new eCExtreLines()));
+                    await Navigation.PushAsync(new ReportPage(_Parameters, new eCStockExtreLines()));
                     break;
 
                 case "YapilacakTahsilatlar":

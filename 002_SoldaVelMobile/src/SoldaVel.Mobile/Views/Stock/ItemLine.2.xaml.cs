@@ -20,7 +20,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.Stock
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ItemLine : mCntPage
     {
         #region Linr Save Process

@@ -9,7 +9,6 @@ using ZXing.Mobile;
 
 namespace SoldaVel.Mobile.Views.Stock
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchItem : mCntPage
     {
         private DataTemplate CreateSelectableItemTemplate()

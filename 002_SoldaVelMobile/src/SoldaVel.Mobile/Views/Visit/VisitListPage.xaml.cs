@@ -231,7 +231,7 @@ namespace SoldaVel.Mobile.Views.Visit
                     {
                         for (int j = 0; j < _VisitList.Count; j++)
                         {
-                            _VisitList[j].StartDate = Helper.sData.DateStringForDatabase(_VisitList[j].StartDate);
+                            _VisitList[j].StartDate = Helper.sData.DateStringFromDatabase(_VisitList[j].StartDate);
                             if (string.IsNullOrWhiteSpace(_VisitList[j].CustomerCode))
                             {
                                 _VisitList[j].CustomerName = "( YENİ MÜŞTERİ ) " + _VisitList[j].CustomerName;

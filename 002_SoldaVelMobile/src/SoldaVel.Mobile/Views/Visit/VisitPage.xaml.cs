@@ -18,6 +18,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Application = Xamarin.Forms.Application;
+using eVisit = SoldaVel.Mobile.Model.Visit.eVisit;
 
 namespace SoldaVel.Mobile.Views.Visit
 {

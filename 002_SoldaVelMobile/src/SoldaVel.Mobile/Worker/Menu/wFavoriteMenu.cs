@@ -876,7 +876,7 @@ namespace SoldaVel.Mobile.Worker.Menu
                                     await wmMenu.NewCollection_OnClick(navigation, null, null);
                                     break;
                                 case "NewPaymentMenu":
-                                    await wmMenu.NewCollection_OnClick(navigation, null, null);
+                                    await wmMenu.NewPayment_OnClick(navigation, null, null);
                                     break;
                                 case "CollectionListMenu":
                                     await wmMenu.CompletedCollection_OnClick(navigation);
@@ -988,8 +988,8 @@ namespace SoldaVel.Mobile.Worker.Menu
                                 case "SatisSiparisListesi":
                                     wmMenu.SalesOrderReport_OnClick(null, navigation);
                                     break;
-                                case "PurchOrderReport_OnClick":
-                                    wmMenu.TopStocksBuy_OnClick(null, navigation);
+                                case "AlisSiparisListesi":
+                                    wmMenu.PurchOrderReport_OnClick(null, navigation);
                                     break;
                                 case "BekleyenSatisSiparisler":
                                     wmMenu.PendingOrderSalesReport_OnClick(null, navigation);

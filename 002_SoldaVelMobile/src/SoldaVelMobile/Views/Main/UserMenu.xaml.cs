@@ -22,7 +22,7 @@ namespace SoldaVel.Mobile.Views.Main
         List<eUserMenu> _MainMenuList;
         List<eUserMenu> _SubMenuList;
         List<eUserMenu> _ReportMenuList;
-        User.eAuthorization _Auth;
+        EntityMain.User.eAuthorization _Auth;
         public UserMenu(INavigation Navigation)
         {
             _Navigation = Navigation;
@@ -40,9 +40,9 @@ namespace SoldaVel.Mobile.Views.Main
         {
             using (UserMenuLocalDB cUM = new UserMenuLocalDB())
             {
-                _MainMenuList = cUM.GetList(_MenuTypeID: eMenuType.MainMenu.GetHashCode());
-                _SubMenuList = cUM.GetList(_MenuTypeID: eMenuType.SubMenu.GetHashCode());
-                _ReportMenuList = cUM.GetList(_MenuTypeID: eMenuType.ReportMenu.GetHashCode());
+                _MainMenuList = cUM.GetList(MenuOrder: eMenuType.MainMenu.GetHashCode());
+                _SubMenuList = cUM.GetList(MenuOrder: eMenuType.SubMenu.GetHashCode());
+                _ReportMenuList = cUM.GetList(MenuOrder: eMenuType.ReportMenu.GetHashCode());
             }
         }
         async void btnClose_Clicked(object sender, EventArgs e)

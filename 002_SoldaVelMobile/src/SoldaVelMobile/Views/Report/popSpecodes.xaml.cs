@@ -59,7 +59,7 @@ namespace SoldaVel.Mobile.Views.Report
             using (CustomerLocalDB w = new CustomerLocalDB())
             {
                 _Parameters.Specode = txtSearchBar.Text;
-                _specodeList = await w.SpecodeList(_Parameters, isRefresh: true);
+                _specodeList = await w.SpecodeList(_Parameters, fromAutoComplete: true);
                 lstSpecodeList.ItemsSource = _specodeList;
             }
         }

@@ -200,10 +200,10 @@ namespace SoldaVel.Mobile.Views.Transfer
             {
                 using (CollectionLocalDB cldb = new CollectionLocalDB())
                 {
-                    var selectedFiche = ldb.FicheListWilBeSaved(Model.lorlarixProcess.Fiche.enmFicheType_Process.Fiche);
+                    var selectedFiche = ldb.FicheListWilBeSaved((int)Model.lorlarixProcess.Fiche.enmFicheType_Process.Fiche);
                     if (selectedFiche != null && selectedFiche.Count > 0)
                        return true;
-                    var selectedCollection = ldb.FicheListWilBeSaved(Model.lorlarixProcess.Fiche.enmFicheType_Process.Collection);
+                    var selectedCollection = cldb.CollectionListWilBeSaved();
                     if (selectedCollection != null && selectedCollection.Count > 0)
                         return true;
                     else

@@ -9,9 +9,12 @@ using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.Customers.CustomerDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DetailProcess : mCntPage
     {
+        StackLayout stackMain, stackSalesInvoice, stackPurchInvoice, stackSalesOrder, stackPurchOrder, stackSalesOffer, stackPurchOffer, stackSalesWaybill, stackPurchWaybill, stackVisit, stackCollection, stackPayment;
+        Label lblSalesInvoice, lblPurchInvoice, lblSalesWaybill, lblPurchWaybill;
+        SfBusyIndicator indicator;
+
         private void InitializeComponent()
         {
             Title = "İşlemler";

@@ -62,7 +62,7 @@ namespace SoldaVel.Mobile.Views.OrderDelivery.OrderConfirm
         }
         protected override void OnAppearing()
         {
-            MessagingCenter.Subscribe<Fiche.Search.popFicheDetail, string>(this, "pageClosed", (page, result) => {
+            MessagingCenter.Subscribe<Views.Fiche.Search.popFicheDetail, string>(this, "pageClosed", (page, result) => {
                 if (!string.IsNullOrWhiteSpace(result))
                 {
                     GetFicheList();
@@ -75,7 +75,7 @@ namespace SoldaVel.Mobile.Views.OrderDelivery.OrderConfirm
         }
         protected override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<Fiche.Search.popFicheDetail, string>(this, "pageClosed");
+            MessagingCenter.Unsubscribe<Views.Fiche.Search.popFicheDetail, string>(this, "pageClosed");
             base.OnDisappearing();
         }
         private void dtBeginDate_DateSelected(object sender, DateChangedEventArgs e)

@@ -9,6 +9,7 @@ namespace SoldaVel.Mobile.Views.Stock
     public partial class SearchItem : mCntPage
     {
         private sealed partial class lg {
+            internal SearchItem root;
 
             internal object LoadDataTemplate() {
                 Style FindStyle(string key) {

@@ -1,5 +1,7 @@
 using Acr.UserDialogs;
+#if OTHER_APP
 using SoldaVel.Library.Manager;
+#endif
 using SoldaVel.Mobile.Worker.Menu;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.SfBusyIndicator.XForms;
@@ -9,16 +11,17 @@ using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.Main
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
         SfBusyIndicator busy;
+#if OTHER_APP // its offline-file library exists nowhere in this tree (README)
         public MainPage()
         {
             InitializeComponent();
 
             FileOfflineManager.ExtractOfflineFile();
         }
+#endif
         async void frame_tapped(object sender, EventArgs e)
         {
             ClearBackgroundColor();

@@ -1,4 +1,3 @@
-using DevExpress.Mobile.Core.Internal;
 using SoldaVel.EntityMain.Stock;
 using SoldaVel.EntityMain.User;
 using SoldaVel.Mobile.CustomControls;

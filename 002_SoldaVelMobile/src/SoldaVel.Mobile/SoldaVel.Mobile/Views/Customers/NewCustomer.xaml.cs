@@ -1,4 +1,3 @@
-using DevExpress.Mobile.Grid;
 using SoldaVel.EntityMain.Customer.CARD;
 using SoldaVel.Mobile.CustomControls;
 using SoldaVel.Mobile.Helper;

@@ -25,6 +25,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using eGpsTrack = SoldaVel.Mobile.Model.GPS.eGpsTrack;
 
 namespace SoldaVel.Mobile.Views.Fiche
 {
@@ -43,7 +44,7 @@ namespace SoldaVel.Mobile.Views.Fiche
                     case 1:
                         break;
                     case 2:
-                        BankCard.eBankCard _SelectedBank = _BankCardList == null ? null : _BankCardList.FirstOrDefault(f => f.NAME == PickerCashBankText);
+                        eBankCard _SelectedBank = _BankCardList == null ? null : _BankCardList.FirstOrDefault(f => f.NAME == PickerCashBankText);
                         if (_SelectedBank != null)
                         {
                             using (CurrencyLocalDB curLocal = new CurrencyLocalDB())

@@ -9,6 +9,9 @@ namespace SoldaVel.Mobile.Views.Customers.CustomerDetail
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DetailGeneral : mCntPage
     {
+        internal StackLayout stackCustomerBalance;
+        internal Label lblBakiye, lblEfatura;
+
         public DetailGeneral()
         {
             InitializeComponent();

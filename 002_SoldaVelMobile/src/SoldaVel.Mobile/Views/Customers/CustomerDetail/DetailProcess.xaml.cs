@@ -1,5 +1,5 @@
 using SoldaVel.EntityMain.Customer.CARD;
-using SoldaVel.EntityMain.lorlarixProcess.Collection;
+using SoldaVel.Mobile.Model.lorlarixProcess.Collection;
 using SoldaVel.Mobile.Helper;
 using SoldaVel.Mobile.Model;
 using SoldaVel.Mobile.Model.lorlarixProcess.Fiche;

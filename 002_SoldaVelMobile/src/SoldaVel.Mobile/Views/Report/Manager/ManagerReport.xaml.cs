@@ -5,7 +5,6 @@ using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using static SoldaVel.Mobile.Class.EntityCommon.Definition.AppSettings;
 
 
 namespace SoldaVel.Mobile.Views.Report.Manager

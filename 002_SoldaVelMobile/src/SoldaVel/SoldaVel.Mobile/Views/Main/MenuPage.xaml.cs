@@ -552,7 +552,7 @@ namespace SoldaVel.Mobile.Views.Main
         {
             hideMenuItem();
             closeMenu();
-            await menu.NewCollection_OnClick(Navigation, mainPage);
+            await menu.NewCollection_OnClick(Navigation, mainPage, null);
             showMenuItem();
         }
         #endregion
@@ -562,7 +562,7 @@ namespace SoldaVel.Mobile.Views.Main
         {
             hideMenuItem();
             closeMenu();
-            await menu.NewPayment_OnClick(Navigation, mainPage);
+            await menu.NewPayment_OnClick(Navigation, mainPage, null);
             showMenuItem();
         }
         #endregion

@@ -212,6 +212,7 @@ namespace SoldaVel.Mobile.Views.Main
             return true;
         }
 
+#if OTHER_APP // another app's main menu: its pages exist nowhere in this tree (README)
         private async void TapMainMenu_Tapped(object sender, EventArgs e)
         {
             tapMainMenu.IsEnabled = false;
@@ -585,6 +586,7 @@ namespace SoldaVel.Mobile.Views.Main
                 }
             }
         }
+#endif
 
         private void HideFrames()
         {

@@ -208,9 +208,11 @@ namespace SoldaVel.Mobile.Worker.Fiche
                 return null;
             }
 
-            tl.PRICE = Card.Price == null ? 0 : Card.Price[0].PRICE;
+            tl.PRICE = Card.Price == null || Card.Price.Count == 0 ? 0 : Card.Price[0].PRICE;
             tl.STOCK_CODE = Card.CODE;
             tl.STOCK_NAME = Card.NAME;
+            tl.UNIT_NAME = Card.UNIT1NAME ?? "";
+            tl.BARCODE = Card.BARCODE ?? "";
             tl.LINEEXP = "";
             tl.SOURCE_ = sData.ActiveFiche.Source;
             tl.SOURCEWAREHOUSENO = sData.ActiveFiche.WarehouseNR;

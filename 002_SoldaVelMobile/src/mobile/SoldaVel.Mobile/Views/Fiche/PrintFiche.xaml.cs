@@ -253,7 +253,7 @@ namespace SoldaVel.Mobile.Views.Fiche
             {
                 sData.showIndicator(indicator);
 
-                eOperationResult<eFichePrint> PrintDataResult = await getLocalPrintData(_Fiche, IsEmail: true,IsShare:false,ShowItemPicture: rbItemPictureLocal.IsToggled);
+                eOperationResult<eFichePrint> PrintDataResult = await getLocalPrintData(_Fiche, Printing: true, FileShare: false, Picture: rbItemPictureLocal.IsToggled);
                 if (!PrintDataResult.IsSucceeded)
                 {
                     sData.hideIndicator(indicator);
@@ -431,7 +431,7 @@ namespace SoldaVel.Mobile.Views.Fiche
                 sData.showIndicator(indicator);
 
                 eOperationResult<eFichePrint> PrintDataResult = null;
-                PrintDataResult = await getLocalPrintData(_Fiche, IsEmail: false,IsShare:false,ShowItemPicture: rbItemPictureEmail.IsToggled);
+                PrintDataResult = await getLocalPrintData(_Fiche, Printing: false, FileShare: false, Picture: rbItemPictureEmail.IsToggled);
                 if (!PrintDataResult.IsSucceeded)
                 {
                     sData.hideIndicator(indicator);
@@ -487,7 +487,7 @@ namespace SoldaVel.Mobile.Views.Fiche
                 sData.showIndicator(indicator);
 
                 eOperationResult<eFichePrint> PrintDataResult = null;
-                PrintDataResult = await getLocalPrintData(_Fiche, IsEmail: false,IsShare:true,ShowItemPicture: rbItemPictureLocal.IsToggled);
+                PrintDataResult = await getLocalPrintData(_Fiche, Printing: false, FileShare: true, Picture: rbItemPictureLocal.IsToggled);
                 if (!PrintDataResult.IsSucceeded)
                 {
                     sData.hideIndicator(indicator);

@@ -263,8 +263,8 @@ namespace SoldaVel.Mobile.Views.Login
                         {
                             using (wFicheManager fm = new wFicheManager())
                             {
-                                await fm.FileTransfer(transfertype: new List<string> { "Stock", "Customer", "Currency", "lorlarix", "General", "Bank", "Cash" });
-                                await fm.FileTransfer(transfertype: new List<string> { "Rota" }, waitMessage: false);
+                                await fm.FileTransfer(Modules: new List<string> { "Stock", "Customer", "Currency", "lorlarix", "General", "Bank", "Cash" }, showMessage: true);
+                                await fm.FileTransfer(Modules: new List<string> { "Rota" }, showMessage: false);
                             }
                         }
                         else

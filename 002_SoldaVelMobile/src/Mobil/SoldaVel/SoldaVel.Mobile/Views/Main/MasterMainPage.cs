@@ -2,7 +2,6 @@ using SoldaVel.Mobile.Views.Main;
 using SoldaVel.Mobile.Views;
 
 using Rg.Plugins.Popup.Extensions;
-using Syncfusion.Buttons.XForms;
 
 
 using Xamarin.Forms;

@@ -1386,6 +1386,44 @@ namespace SoldaVel.Mobile.Views.Report
                             return rslt;
                         }
 
+                    case "TahsilatDetayListe":
+                        using (wReports wResult = new wReports())
+                        {
+                            eOperationResult<object> rslt = new eOperationResult<object>(eOperationResultType.Failed, "", "Hareket bulunamadı.");
+                            eOperationResult<IList<eCColDetailReport>> PData = await wResult.customerCollectionDetail(_Parameters);
+                            if (PData.IsSucceeded)
+                            {
+                                var cols = JsonConvert.DeserializeObject<IList<eCColDetailReport>>(PData.ReturnData.ToString());
+                                if (cols != null && cols.Count > 0 && cols[0].Hareketler != null && cols[0].Hareketler.Count > 0)
+                                {
+                                    rslt.IsSucceeded = true;
+                                    rslt.ReturnData = cols[0].Hareketler;
+                                }
+                            }
+                            else
+                                rslt.Message = PData.Message;
+                            return rslt;
+                        }
+
+                    case "TahsilatOzetListe":
+                        using (wReports wResult = new wReports())
+                        {
+                            eOperationResult<object> rslt = new eOperationResult<object>(eOperationResultType.Failed, "", "Hareket bulunamadı.");
+                            eOperationResult<IList<eCColSummaryReport>> PData = await wResult.customerCollectionSummary(_Parameters);
+                            if (PData.IsSucceeded)
+                            {
+                                var cols = JsonConvert.DeserializeObject<IList<eCColSummaryReport>>(PData.ReturnData.ToString());
+                                if (cols != null && cols.Count > 0 && cols[0].Hareketler != null && cols[0].Hareketler.Count > 0)
+                                {
+                                    rslt.IsSucceeded = true;
+                                    rslt.ReturnData = cols[0].Hareketler;
+                                }
+                            }
+                            else
+                                rslt.Message = PData.Message;
+                            return rslt;
+                        }
+
                     case "ZiyaretListesi":
                         using (VisitService wVisit = new VisitService())
                         {

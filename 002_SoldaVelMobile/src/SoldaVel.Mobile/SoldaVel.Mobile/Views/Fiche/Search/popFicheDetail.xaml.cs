@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SoldaVel.Mobile.Views.Fiche.Search
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class popFicheDetail : PopupPage
     {
         private const string LineColorKey = "MaroonWhiteSmokeColor";

@@ -647,7 +647,7 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                     if (completedFiche.FicheLines != null)
                     {
                         await Task.Delay(50);
-                        await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Popup.RpFiche.popFicheDetail(completedFiche, false, false));
+                        await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new popFicheDetail(completedFiche, false, false));
                     }
                     else
                     {
@@ -694,7 +694,7 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                     if (completedFiche.FicheLines != null)
                     {
                         await Task.Delay(50);
-                        await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Popup.RpFiche.popFicheDetail(completedFiche, true, false));
+                        await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new popFicheDetail(completedFiche, true, false));
                     }
                     else
                     {

@@ -1,0 +1,6 @@
+namespace SoldaVel.EntityMain.PurchaseCondition
+{
+    public class ePurchaseCondition : SalesCondition.eSalesCondition
+    {
+    }
+}

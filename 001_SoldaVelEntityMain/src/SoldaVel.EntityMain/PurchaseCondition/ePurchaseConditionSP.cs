@@ -1,0 +1,6 @@
+namespace SoldaVel.EntityMain.PurchaseCondition
+{
+    public class ePurchaseConditionSP : SalesCondition.eSalesConditionSP
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoldaVel.EntityMain
+{
+    public enum eAktifBilgi
+    {
+        Pasif = 0
+    }
+}

@@ -1,0 +1,14 @@
+using SoldaVel.Mobile.Model;
+using System.Collections.Generic;
+
+namespace SoldaVel.Mobile.Helper.BluetoothManager
+{
+    public interface IBluetoothManager
+    {
+        List<eBlutoothDevice> BlutoothDeviceList(out eOperationResult<IBluetoothManager> Result);
+        bool isBluetoothEnable(out eOperationResult<IBluetoothManager> Result);
+        void EnableBuletooth(out eOperationResult<IBluetoothManager> Result);
+        bool isDeviceConnected(string DeviceName, out eOperationResult<IBluetoothManager> Result);
+        void PrintBluetooth(string DeviceName, bool TermalPrinter, bool SecondPrinterSystem, byte[] data, out eOperationResult<IBluetoothManager> Result);
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoldaVel.Mobile.Helper.ShareDialog
+{
+    public interface ISharePath
+    {
+        string FolderPath();
+    }
+}

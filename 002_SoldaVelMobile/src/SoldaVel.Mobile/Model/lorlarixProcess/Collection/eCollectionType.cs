@@ -1,0 +1,8 @@
+namespace SoldaVel.Mobile.Model.lorlarixProcess.Collection
+{
+    public enum eCollectionType
+    {
+        ÖDEME = 0,
+        TAHSİLAT = 1
+    }
+}
