@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 
 namespace SoldaVel.Phone
@@ -145,7 +146,7 @@ namespace SoldaVel.Phone
             var found = visible.OfType<T>().FirstOrDefault(e => e.StyleId == name)
                 ?? visible.OfType<T>().FirstOrDefault(e => Same(TextOf(e), name));
             if (found == null)
-                Note("no " + typeof(T).Name.ToLowerInvariant() + " named " + name + " on the screen");
+                Note("no " + (typeof(T) == typeof(VisualElement) ? "element" : typeof(T).Name.ToLowerInvariant()) + " named " + name + " on the screen");
             return found;
         }
 
@@ -183,7 +184,7 @@ namespace SoldaVel.Phone
             Element target = Find(key, rows);
             if (target == null)
             {
-                if (!TapTab(key) && !TapToolbar(key) && !TapRowText(key, rows))
+                if (!TapTab(key) && !TapToolbar(key) && !TapSegment(key) && !TapRowText(key, rows))
                     Note("nothing to tap: " + key);
                 return;
             }
@@ -236,6 +237,20 @@ namespace SoldaVel.Phone
                         carousel.CurrentPage = child;
                         return true;
                     }
+                }
+            }
+            return false;
+        }
+
+        bool TapSegment(string key)
+        {
+            foreach (var segments in VisibleElements(new Dictionary<Element, Row>()).OfType<SfSegmentedControl>())
+            {
+                int at = Segments(segments).FindIndex(t => Same(t, key));
+                if (at >= 0 && Enabled(segments))
+                {
+                    segments.SelectedIndex = at;
+                    return true;
                 }
             }
             return false;
@@ -319,6 +334,8 @@ namespace SoldaVel.Phone
                 sw.IsToggled = !sw.IsToggled;
             else if (element is CheckBox check)
                 check.IsChecked = !check.IsChecked;
+            else if (element is ToggleButton toggle)
+                toggle.IsChecked = toggle.IsChecked != true;
             else
                 Note(name + " is not a switch");
         }
@@ -327,17 +344,28 @@ namespace SoldaVel.Phone
         {
             if (DialogBlocks())
                 return;
-            With<Picker>(name, picker =>
+            var element = Named<VisualElement>(name);
+            if (element == null)
+                return;
+            var picker = element as Picker;
+            var segments = element as SfSegmentedControl;
+            var items = picker != null ? PickerItems(picker) : segments != null ? Segments(segments) : null;
+            if (items == null)
             {
-                var items = PickerItems(picker);
-                int index = items.FindIndex(t => Same(t, key));
-                if (index < 0 && int.TryParse(key, out int i) && i >= 0 && i < items.Count)
-                    index = i;
-                if (index < 0)
-                    Note("no item " + key + " in " + name + ": " + string.Join(" | ", items));
-                else
-                    picker.SelectedIndex = index;
-            });
+                Note(name + " is not a picker");
+                return;
+            }
+            int index = items.FindIndex(t => Same(t, key));
+            if (index < 0 && int.TryParse(key, out int i) && i >= 0 && i < items.Count)
+                index = i;
+            if (index < 0)
+                Note("no item " + key + " in " + name + ": " + string.Join(" | ", items));
+            else if (!Enabled(element))
+                Note(name + " is disabled");
+            else if (picker != null)
+                picker.SelectedIndex = index;
+            else
+                segments.SelectedIndex = index;
         }
 
         void SetDate(string name, string value)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Acr.UserDialogs;
+using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 
 namespace SoldaVel.Phone
@@ -142,6 +143,11 @@ namespace SoldaVel.Phone
                     return "switch" + n + ": " + (sw.IsToggled ? "on" : "off") + off;
                 case CheckBox check:
                     return "check" + n + ": " + (check.IsChecked ? "on" : "off") + off;
+                case ToggleButton toggle:
+                    return "check" + n + ": " + (string.IsNullOrEmpty(toggle.Text) ? "" : toggle.Text + " ") + (toggle.IsChecked == true ? "on" : "off") + off;
+                case SfSegmentedControl segments:
+                    var names = Segments(segments);
+                    return "segment" + n + ": " + string.Join(" | ", names.Select((t, i) => i == segments.SelectedIndex ? "*" + t + "*" : t)) + off;
                 case ImageButton imageButton:
                     return "imagebutton" + n + off;
                 case Picker picker:
@@ -185,6 +191,8 @@ namespace SoldaVel.Phone
             string path = (picker.ItemDisplayBinding as Binding)?.Path;
             return picker.ItemsSource.Cast<object>().Select(item => Display(item, path)).ToList();
         }
+
+        static List<string> Segments(SfSegmentedControl segments) => (segments.ItemsSource ?? new object[0]).Cast<object>().Select(i => i?.ToString() ?? "").ToList();
 
         static string Display(object item, string path)
         {

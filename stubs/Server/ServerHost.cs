@@ -49,6 +49,18 @@ namespace SoldaVel.Server
             GenelApi.Map(t);
             DeviceLicenceApi.Map(t);
             UserApi.Map(t);
+            DataTransferApi.Map(t);
+            CustomerApi.Map(t);
+            FicheApi.Map(t);
+            CommonFicheApi.Map(t);
+            CollectionApi.Map(t);
+            StockFicheApi.Map(t);
+            OrderApi.Map(t);
+            ReportApi.Map(t);
+            ManagerReportApi.Map(t);
+            PrinterApi.Map(t);
+            SendEmailApi.Map(t);
+            GpsApi.Map(t);
             return t;
         }
 

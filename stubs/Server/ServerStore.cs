@@ -3,10 +3,29 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using SoldaVel.EntityMain.Bank.BankCard;
+using SoldaVel.EntityMain.Cash.CashCard;
 using SoldaVel.EntityMain.Common.Branch;
 using SoldaVel.EntityMain.Common.Company;
+using SoldaVel.EntityMain.Common.Department;
+using SoldaVel.EntityMain.Common.Discount;
 using SoldaVel.EntityMain.Common.Licence;
+using SoldaVel.EntityMain.Common.Offer;
+using SoldaVel.EntityMain.Common.Order;
+using SoldaVel.EntityMain.Common.PayPlan;
+using SoldaVel.EntityMain.Common.ProjectCode;
+using SoldaVel.EntityMain.Common.ResponsibilityCenter;
+using SoldaVel.EntityMain.Common.Specodes;
+using SoldaVel.EntityMain.Common.TradeType;
 using SoldaVel.EntityMain.Common.Warehouse;
+using SoldaVel.EntityMain.Currency;
+using SoldaVel.EntityMain.Customer.CARD;
+using SoldaVel.EntityMain.Printer.Objects.Bluetooth;
+using SoldaVel.EntityMain.Printer.Objects.Local;
+using SoldaVel.EntityMain.PurchaseCondition;
+using SoldaVel.EntityMain.Root_VisitEntity.Visit;
+using SoldaVel.EntityMain.SalesCondition;
+using SoldaVel.EntityMain.Stock;
 using SoldaVel.EntityMain.User;
 using SQLite;
 
@@ -18,6 +37,50 @@ namespace SoldaVel.Server
         {
             typeof(eCompanyInfo), typeof(eBranch), typeof(eWareHouse), typeof(eSalesman), typeof(ePurchaseman),
             typeof(eAuthorization), typeof(eGeneralSettings), typeof(eSysUsers), typeof(UserDetailRow), typeof(DeviceRegistration),
+            typeof(eCustomerCardDefination),
+            typeof(eCustomerAddress),
+            typeof(eCustomerAuthorized),
+            typeof(eSpecodes),
+            typeof(eStockCard),
+            typeof(eStockGroup),
+            typeof(eStockBarcode),
+            typeof(eStockPrice),
+            typeof(eStockBalance),
+            typeof(eSalesCondition),
+            typeof(ePurchaseCondition),
+            typeof(eDiscountMatris),
+            typeof(eCustomerLastPrice),
+            typeof(eStockPicture),
+            typeof(eCurrencyCode),
+            typeof(CurrencyRateRow),
+            typeof(eBankCard),
+            typeof(eCashCard),
+            typeof(ePayPlan),
+            typeof(eTradeType),
+            typeof(eProjectCode),
+            typeof(eResponsibilityCenter),
+            typeof(eOrderCloseReason),
+            typeof(eOfferCloseReason),
+            typeof(eDepartment),
+            typeof(eVisitType),
+            typeof(eVisitDepartment),
+            typeof(RoutePlan),
+            typeof(RouteCompletion),
+            typeof(eBluetoothDesign),
+            typeof(ePrinter),
+            typeof(eDesign),
+            typeof(GpsTrackRow),
+            typeof(FicheRow),
+            typeof(FicheLineRow),
+            typeof(FicheDiscountRow),
+            typeof(CommonFicheRow),
+            typeof(CommonLineRow),
+            typeof(CommonDiscountRow),
+            typeof(CollectionRow),
+            typeof(CollectionLineRow),
+            typeof(StockFicheRow),
+            typeof(StockLineRow),
+            typeof(CustomerCodeMap),
         };
 
         readonly SQLiteConnection db;
@@ -35,9 +98,9 @@ namespace SoldaVel.Server
             db = new SQLiteConnection(DbPath);
             try
             {
-                foreach (var t in Tables) db.CreateTable(t);
+                foreach (var t in Tables) TableWriter.Create(db, t);
                 db.CreateIndex("DeviceRegistration", "DeviceIdentifier", true);
-                if (fresh) db.RunInTransaction(() => SeedLoader.Load(db));
+                if (fresh) db.RunInTransaction(() => { SeedLoader.Load(db); DocumentSeed.Generate(db); });
             }
             catch
             {
