@@ -17,7 +17,7 @@ namespace SoldaVel.Server
                 var p = ReportApi.Params(body);
                 return p == null ? Answer.Fail("Rapor parametreleri okunamadı.") : run(ReportBooks.Load(store), p, body);
             };
-            R("ManagerMainReport", (b, p, _) => Main(b, p));
+            R("ManagerMainReport", (b, p, _) => Dashboard(b, p));
             R("CashCardList", (b, p, body) => Cards(b, body, true));
             R("BankCardList", (b, p, body) => Cards(b, body, false));
             R("CashLineDetail", (b, p, _) => Lines(b, p, true));
@@ -34,7 +34,7 @@ namespace SoldaVel.Server
             return ReportApi.CollectionLines(b, p).Where(x => cash ? x.Line.CHA_CINSI == 0 && IsCash(b, x.Line.CARD_CODE) : x.Line.CHA_CINSI == 19 || x.Line.CHA_CINSI == 0 && b.BankCards.Any(c => c.CODE == x.Line.CARD_CODE));
         }
 
-        static Answer Main(ReportBooks b, eReportParameter p)
+        static Answer Dashboard(ReportBooks b, eReportParameter p)
         {
             var cols = ReportApi.CollectionLines(b, p).ToList();
             double Sum(Func<(CollectionRow Fiche, CollectionLineRow Line), bool> f) => Math.Round(cols.Where(f).Sum(x => x.Line.TOTAL), 2);

@@ -142,7 +142,7 @@ namespace SoldaVel.Server
             var tables = PrinterApi.Tables(body, collection, out var p);
             if (tables.Count == 0) return Answer.Fail(collection ? "Gönderilecek tahsilat bilgisine ulaşılamadı." : "Gönderilecek fiş bilgisine ulaşılamadı.");
             if (string.IsNullOrWhiteSpace(p.DesignName) && string.IsNullOrWhiteSpace(p.ReportName)) p.DesignName = tables[0].Title;
-            string cari = tables[0].Info.FirstOrDefault(kv => kv.Key == "Cari").Value ?? "", no = tables[0].Info.FirstOrDefault(kv => kv.Key == "Evrak No").Value ?? "";
+            string cari = (tables[0].Info.FirstOrDefault(kv => kv.Key == "Cari").Value ?? "").Split(" - ").Last(), no = tables[0].Info.FirstOrDefault(kv => kv.Key == "Evrak No").Value ?? "";
             return Send(store, body, p, tables, tables[0].Title + " " + no, "Sayın " + cari + ",\r\n\r\n" + no + " numaralı " + tables[0].Title.ToLower(Output.Tr) + " ekte bilgilerinize sunulmuştur.");
         }
 

@@ -46,6 +46,50 @@ namespace SoldaVel.Tests.Support
             Server = null;
         }
 
+        /// <summary>
+        /// The session as a successful login leaves it, behind the licence check that refuses every device:
+        /// settings pointing at the server, the user the server builds, its company, the downloaded data,
+        /// then MasterMainPage as the login page opens it.
+        /// </summary>
+        public string StartSession(string userCode = "demo")
+        {
+            StartServer();
+            StartPhone();
+            var user = UserBuilder.Build(Store, userCode);
+            Phone.Invoke(() =>
+            {
+                using (var db = new SoldaVel.Mobile.SQLiteManager.LoginManager())
+                {
+                    var settings = db.Get();
+                    settings.Wan3Adress = settings.PrinterWan3Adress = Url;
+                    settings.ActiveAdress = "Wan3";
+                    settings.Code = user.SysUser.Code;
+                    settings.CompanyID = user.UserDetail.Company.ID;
+                    settings.CompanyNumber = user.UserDetail.Company.CompanyNumber;
+                    settings.SysDatabase = user.UserDetail.Company.SysDatabase;
+                    settings.CompanyDatabase = user.UserDetail.Company.CompanyDatabase;
+                    db.Delete();
+                    db.Insert(settings);
+                    SoldaVel.Mobile.Helper.sData.LocalDb = settings;
+                }
+                SoldaVel.Mobile.Helper.sData.ActiveUser = user;
+                SoldaVel.Mobile.Helper.sData.Company = user.UserDetail.Company;
+            });
+            Download("Stock", "Customer", "Currency", "lorlarix", "General", "Bank", "Cash", "Rota");
+            Phone.Invoke(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new SoldaVel.Mobile.Views.Main.MasterMainPage()));
+            return Phone.Run("show");
+        }
+
+        public void Download(params string[] modules)
+        {
+            Phone.Invoke(async () =>
+            {
+                using (var manager = new SoldaVel.Mobile.Worker.Fiche.wFicheManager())
+                    await manager.FileTransfer(new System.Collections.Generic.List<string>(modules), false);
+            });
+            Phone.WaitIdle();
+        }
+
         public string Run(params string[] commands)
         {
             string screen = null;

@@ -4,11 +4,10 @@ namespace SoldaVel.Mobile.CustomControls
 {
     public class mEntry : Entry
     {
-        public bool IsEditable
-        {
-            get { return !IsReadOnly; }
-            set { IsReadOnly = !value; }
-        }
+        /// <summary>
+        /// Sayısal tuş takımı yerine cihaz klavyesinin açılıp açılmayacağı; metin girişini engellemez.
+        /// </summary>
+        public bool IsEditable { get; set; } = true;
     }
 
     public class mNumericEntry : mEntry
