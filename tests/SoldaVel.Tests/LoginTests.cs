@@ -59,5 +59,32 @@ namespace SoldaVel.Tests
                 Assert.Contains("== LoginPage", screen);
             }
         }
+
+        [Fact]
+        public void Offline_login_is_refused_by_the_apps_own_licence_check()
+        {
+            using (var device = new Device())
+            {
+                PointAtServer(device);
+                var screen = device.Run("pick SegConnectionTypeControl Offline", "tap btnSave", "back", "tap btnLogin");
+                Assert.Contains("toast: Cihazınız sistemde kayıtlı değil", screen);
+                Assert.Contains("== LoginPage", screen);
+            }
+        }
+
+        [Fact]
+        public void Printer_and_camera_settings_are_kept_after_a_restart()
+        {
+            using (var device = new Device())
+            {
+                device.StartPhone();
+                device.Run("tap btnSettings", "answer Printer/Kamera", "toggle swFlash", "type txtDefaultZoom 7", "tap btnSavePrinterSettings");
+
+                device.StartPhone();
+                var screen = device.Run("tap btnSettings", "answer Printer/Kamera");
+                Assert.Contains("switch swFlash: off", screen);
+                Assert.Contains("entry txtDefaultZoom: 7", screen);
+            }
+        }
     }
 }
