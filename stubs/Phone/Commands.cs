@@ -1,4 +1,4 @@
-// The phone: the commands (tap, type, pick, toggle, date, row, answer, scan, back) run on the UI thread.
+// The phone: the commands (tap, type, pick, toggle, date, row, answer, scan, back, refresh) run on the UI thread.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,6 +41,7 @@ namespace SoldaVel.Phone
                 case "answer": Invoke(() => Answer(rest)); break;
                 case "scan": Invoke(() => Scan(rest)); break;
                 case "back": Invoke(Back); break;
+                case "refresh": Invoke(() => With<ListView>(name, l => { if (l.IsPullToRefreshEnabled) l.BeginRefresh(); else Note(name + " cannot be pulled to refresh"); })); break;
                 default: Note("unknown command: " + line); break;
             }
             WaitIdle();
@@ -136,7 +137,9 @@ namespace SoldaVel.Phone
             var visible = VisibleElements(rows);
             return visible.FirstOrDefault(e => e.StyleId == key)
                 ?? visible.FirstOrDefault(e => e is Button && Same(TextOf(e), key))
-                ?? visible.FirstOrDefault(e => Same(TextOf(e), key));
+                ?? visible.FirstOrDefault(e => Same(TextOf(e), key))
+                ?? visible.FirstOrDefault(e => e is Image && e.ClassId == key)
+                ?? visible.FirstOrDefault(e => e is Image { Source: FileImageSource f } && Same(f.File, key));
         }
 
         T Named<T>(string name) where T : Element
@@ -144,6 +147,7 @@ namespace SoldaVel.Phone
             var rows = new Dictionary<Element, Row>();
             var visible = VisibleElements(rows);
             var found = visible.OfType<T>().FirstOrDefault(e => e.StyleId == name)
+                ?? visible.OfType<Label>().Where(l => Same(l.Text, name)).Select(l => (l.Parent as Layout<View>)?.Children.OfType<InputView>().OfType<T>().FirstOrDefault()).FirstOrDefault(e => e != null)
                 ?? visible.OfType<T>().FirstOrDefault(e => Same(TextOf(e), name));
             if (found == null)
                 Note("no " + (typeof(T) == typeof(VisualElement) ? "element" : typeof(T).Name.ToLowerInvariant()) + " named " + name + " on the screen");
@@ -283,6 +287,15 @@ namespace SoldaVel.Phone
         {
             if (DialogBlocks())
                 return;
+            if (Named<Element>(listName) is DevExpress.Mobile.DataGrid.GridControl grid)
+            {
+                int row = int.TryParse(key, out int at) ? at : Enumerable.Range(0, grid.RowCount).FirstOrDefault(r => GridRow(grid, r).Contains(key.Trim(), StringComparison.CurrentCultureIgnoreCase), -1);
+                if (row < 0 || row >= grid.RowCount)
+                    Note("no row " + key + " in " + listName + " (" + grid.RowCount + " rows)");
+                else
+                    grid.NotifyRowTapped(row);
+                return;
+            }
             var list = Named<ListView>(listName);
             if (list == null)
                 return;

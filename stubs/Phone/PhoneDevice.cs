@@ -68,6 +68,8 @@ namespace SoldaVel.Phone
             StandInDevice.Longitude = Longitude;
             StandInDevice.ClearLog();
             PendingScan = null;
+            if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
+                Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false).Wait();
             UserDialogs.Reset();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => AddDialog(new XfDialog { Alert = args }));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => AddDialog(new XfDialog { Sheet = args }));

@@ -110,6 +110,9 @@ namespace SoldaVel.Phone
                     for (int i = 0; i < cells.Count; i++)
                         sb.AppendLine("  [" + i + "] " + RowText(cells[i]));
                 }
+                if (child is DevExpress.Mobile.DataGrid.GridControl grid)
+                    for (int i = 0; i < grid.RowCount; i++)
+                        sb.AppendLine("  [" + i + "] " + GridRow(grid, i));
                 if (!(child is Cell))
                     Walk(child, sb);
             }
@@ -162,13 +165,27 @@ namespace SoldaVel.Phone
                     return "list" + n + ": " + list.TemplatedItems.Count + " rows";
                 case View camera when camera.GetType().Name == "BarcodeScanner" || camera.GetType().Name == "ZXingScannerView":
                     return "camera" + n + off;
+                case Syncfusion.SfChart.XForms.SfChart chart:
+                    return "chart" + n + ": " + chart.Title?.Text + string.Concat(chart.Series.OfType<Syncfusion.SfChart.XForms.XyDataSeries>()
+                        .Select(s => " | " + string.Join(", ", s.Points.Select(p => p.XValue + " = " + p.YValue.ToString("N2")))));
+                case DevExpress.Mobile.DataGrid.GridControl grid:
+                    return "grid" + n + ": " + grid.RowCount + " rows: " + string.Join(" | ", GridColumns(grid).Select(c => c.HeaderText))
+                        + string.Concat(grid.TotalSummaries.Select(t => "; total " + t.FieldName + " = " + grid.GetTotalSummaryDisplayText(t)));
+                case Xamarin.Forms.Maps.Map map:
+                    return "map" + n + ": " + map.VisibleRegion + string.Concat(map.Pins.Select(p => " | pin " + p));
                 case Image image:
-                    return n != "" && Tappable(image) ? "image" + n + off : null;
+                    string id = n != "" ? n : string.IsNullOrEmpty(image.ClassId) ? "" : " " + image.ClassId;
+                    return id != "" && Tappable(image) ? "image" + id + (image.Source is FileImageSource file ? ": " + file.File : "") + off : null;
                 case View view:
                     return n != "" && Tappable(view) ? "tappable" + n + off : null;
             }
             return null;
         }
+
+        static IEnumerable<DevExpress.Mobile.DataGrid.GridColumn> GridColumns(DevExpress.Mobile.DataGrid.GridControl grid) =>
+            grid.Columns.OrderBy(c => c.FixedStyle == DevExpress.Mobile.DataGrid.FixedStyle.Left ? 0 : c.FixedStyle == DevExpress.Mobile.DataGrid.FixedStyle.None ? 1 : 2);
+
+        static string GridRow(DevExpress.Mobile.DataGrid.GridControl grid, int i) => string.Join(" | ", GridColumns(grid).Select(c => OneLine(grid.GetCellDisplayText(i, c.FieldName))));
 
         static string LabelText(Label label) => string.IsNullOrEmpty(label.Text) ? label.FormattedText?.ToString() : label.Text;
 

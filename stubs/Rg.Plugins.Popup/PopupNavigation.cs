@@ -48,7 +48,7 @@ namespace Rg.Plugins.Popup.Services
             if (page == null) throw new ArgumentNullException(nameof(page));
             if (stack.Contains(page)) throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
             stack.Add(page);
-            if (page.Parent == null) page.Parent = Application.Current;
+            if (page.Parent == null) page.Parent = (Element)Application.Current?.MainPage ?? Application.Current;
             await page.Show(animate);
         }
 
@@ -71,7 +71,7 @@ namespace Rg.Plugins.Popup.Services
             if (!stack.Contains(page)) throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
             stack.Remove(page);
             await page.Hide(animate);
-            if (page.Parent == Application.Current) page.Parent = null;
+            if (page.Parent == Application.Current || page.Parent == Application.Current?.MainPage) page.Parent = null;
         }
     }
 }

@@ -177,7 +177,7 @@ namespace SoldaVel.Server
             var l = Ledger.Clean(new CollectionLineRow
             {
                 FicheID = h.ID, CARD_CODE = card, CARD_NAME = db.ExecuteScalar<string>("SELECT NAME FROM eCashCard WHERE CODE = ? UNION ALL SELECT NAME FROM eBankCard WHERE CODE = ?", card, card),
-                CARD_CURRENCY_NO = 0, CARD_CURRENCY_CURR = 1, TOTAL = total, CHA_CINSI = kind, PROCESSTYPENAME = name, EXPLAIN = name + " " + h.COLLECTION_HEADER.ToLowerInvariant(),
+                CARD_CURRENCY_NO = 0, CARD_CURRENCY_CURR = 1, TOTAL = total, CHA_CINSI = kind, PROCESSTYPENAME = name, EXPLAIN = name + " " + h.COLLECTION_HEADER.ToLower(Output.Tr),
                 EXPIRY_DATE = kind == 1 || kind == 2 ? day.AddDays(30 * rnd.Next(1, 5)).ToString("yyyy-MM-dd") : h.DATE, ORIGINAL_PAYER = kind == 1 ? c.DEFINITION_ : "",
                 BANK_CODE = kind == 1 ? "0046" : "", BANK_BRANCH_CODE = kind == 1 ? "1234" : "", CHECK_BOND_NUMBER = kind == 1 || kind == 2 ? rnd.Next(100000, 999999).ToString() : "",
             });

@@ -187,7 +187,7 @@ namespace SoldaVel.Server
         static Answer CustomerChecks(ReportBooks b, eReportParameter p)
         {
             var codes = new HashSet<string>(b.CustomersFor(p).Select(c => c.CODE));
-            var lines = CollectionLines(b, p, codes).Where(x => x.Line.CHA_CINSI == 1 || x.Line.CHA_CINSI == 2).Select(x => CheckLine(b, x.Fiche, x.Line)).ToList();
+            var lines = CollectionLines(b, p, codes).Where(x => p.GeneralCode == "2" ? x.Line.CHA_CINSI == 2 : p.GeneralCode == "1" ? x.Line.CHA_CINSI == 1 : x.Line.CHA_CINSI == 1 || x.Line.CHA_CINSI == 2).Select(x => CheckLine(b, x.Fiche, x.Line)).ToList();
             var one = b.Customers.FirstOrDefault(c => c.CODE == (p.CustomerCode ?? "").Trim());
             return One(new { CariKodu = one?.CODE ?? "", CariUnvan = one?.DEFINITION_ ?? "" }, lines);
         }
@@ -238,7 +238,7 @@ namespace SoldaVel.Server
         static Answer FicheCost(ReportBooks b, eReportParameter p)
         {
             var codes = new HashSet<string>(b.CustomersFor(p).Select(c => c.CODE));
-            var fiches = b.Invoices(true).Where(f => !ReportBooks.Return(f) && In(ReportBooks.Day(f.DATE), p) && codes.Contains(f.CUSTOMERCODE)).ToList();
+            var fiches = b.Invoices(true).Where(f => !ReportBooks.Return(f) && (p.DocumentNumber > 0 || In(ReportBooks.Day(f.DATE), p)) && codes.Contains(f.CUSTOMERCODE)).ToList();
             if (p.DocumentNumber > 0) fiches = fiches.Where(f => f.DOCUMENT_NUMBER == p.DocumentNumber && (string.IsNullOrWhiteSpace(p.DocumentSerial) || f.DOCUMENT_SERIAL == p.DocumentSerial)).ToList();
             var lines = fiches.SelectMany(f => b.Lines[f.ID].Select(l => (f, l))).Where(x => !string.IsNullOrEmpty(x.l.STOCK_CODE)).GroupBy(x => x.l.STOCK_CODE).OrderBy(g => g.Key)
                 .Select(g =>
@@ -255,7 +255,9 @@ namespace SoldaVel.Server
         static Answer StockBalance(ReportBooks b, eReportParameter p)
         {
             var wh = b.Warehouse(p);
-            var lines = b.StocksFor(p).Select(s => new { StokKodu = s.CODE, StokCinsi = s.NAME, Bakiye = b.StockBalance(s.CODE, wh) }).Cast<object>().ToList();
+            bool any = p.DebitBalance || p.CreditBalance || p.NoBalance;
+            var lines = b.StocksFor(p).Select(s => new { StokKodu = s.CODE, StokCinsi = s.NAME, Bakiye = b.StockBalance(s.CODE, wh) })
+                .Where(x => !any || p.DebitBalance && x.Bakiye > 0.0001 || p.CreditBalance && x.Bakiye < -0.0001 || p.NoBalance && Math.Abs(x.Bakiye) <= 0.0001).Cast<object>().ToList();
             return One(new { StokKodu = p.StockCode ?? "", StokCinsi = p.StockName ?? "" }, lines);
         }
 

@@ -55,12 +55,15 @@ namespace SoldaVel.Server
             CommonFicheApi.Map(t);
             CollectionApi.Map(t);
             StockFicheApi.Map(t);
+            StockApi.Map(t);
+            PictureApi.Map(t);
             OrderApi.Map(t);
             ReportApi.Map(t);
             ManagerReportApi.Map(t);
             PrinterApi.Map(t);
             SendEmailApi.Map(t);
             GpsApi.Map(t);
+            VisitApi.Map(t);
             return t;
         }
 

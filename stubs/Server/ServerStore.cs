@@ -70,6 +70,7 @@ namespace SoldaVel.Server
             typeof(ePrinter),
             typeof(eDesign),
             typeof(GpsTrackRow),
+            typeof(VisitRow),
             typeof(FicheRow),
             typeof(FicheLineRow),
             typeof(FicheDiscountRow),
@@ -81,6 +82,7 @@ namespace SoldaVel.Server
             typeof(StockFicheRow),
             typeof(StockLineRow),
             typeof(CustomerCodeMap),
+            typeof(PictureDeviceRef),
         };
 
         readonly SQLiteConnection db;

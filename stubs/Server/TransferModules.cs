@@ -204,7 +204,7 @@ namespace SoldaVel.Server
                 p.SUBGROUPCODE = card.SUBGROUPCODE;
             }
             Put(db, pictures, "ID", "STOCKCODE", "MAINGROUPCODE", "SUBGROUPCODE");
-            Put(db, new List<ePictureLocalTemp>());
+            Put(db, pictures.Select(p => new ePictureLocalTemp { ID = p.ID, STOCKREF = p.STOCKREF, ORDERNR = p.ORDERNR, PICTURESOURCE = p.PICTURESOURCE }).ToList());
             Put(db, new List<ePictureServerTemp>());
         }
     }

@@ -175,7 +175,10 @@ namespace SoldaVel.Mobile.Helper
 
         public static DateTime DateTimeFromScreen(string screenDate)
         {
-            return DateTime.ParseExact(screenDate, DateStringFormatForScreen(), CultureInfo.InvariantCulture);
+            DateTime date;
+            if (DateTime.TryParseExact(screenDate, DateStringFormatForScreen(), CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                return date;
+            return DateTime.ParseExact((screenDate ?? "").Length > 10 ? screenDate.Substring(0, 10) : screenDate, DateStringFormatForDatabase(), CultureInfo.InvariantCulture);
         }
 
         public static DateTime DateTimeFromDatabase(string dbDate)

@@ -25,7 +25,7 @@ namespace SoldaVel.Mobile.SQLiteManager.Bank
                 return null;
             if (string.IsNullOrWhiteSpace(sData.ActiveUser.UserDetail.BankCodes))
                 return null;
-            string[] tempCodes = sData.ActiveUser.UserDetail.BankCodes.Split(',');
+            List<string> tempCodes = sData.ActiveUser.UserDetail.BankCodes.Split(',').ToList();
             List<eBankCard> tempValue = null;
             try
             {

@@ -25,7 +25,7 @@ namespace SoldaVel.Mobile.SQLiteManager.Cash
                 return null;
             if (string.IsNullOrWhiteSpace(sData.ActiveUser.UserDetail.CashCodes))
                 return null;
-            string[] tempCodes = sData.ActiveUser.UserDetail.CashCodes.Split(',');
+            List<string> tempCodes = sData.ActiveUser.UserDetail.CashCodes.Split(',').ToList();
             List<eCashCard> tempValue = null;
             try
             {

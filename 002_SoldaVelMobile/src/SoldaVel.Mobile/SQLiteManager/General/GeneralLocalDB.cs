@@ -362,6 +362,19 @@ namespace SoldaVel.Mobile.SQLiteManager.General
                 return null;
             }
         }
+
+        public List<eOrderCloseReason> GetOfferCloseReasonList()
+        {
+            try
+            {
+                lock (locker)
+                    return _sqLiteConnection.Table<EntityMain.Common.Offer.eOfferCloseReason>().ToList().Select(r => new eOrderCloseReason { Code = r.Code, Name = r.Name }).ToList();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
         #endregion
         #region Purchaseman
         public List<ePurchaseman> GetPurchasemanList()

@@ -25,7 +25,7 @@ namespace SoldaVel.Mobile.Views.OrderDelivery.OrderConfirm
             _Parameters = Parameters;
             _PageSource = PageSource;
             InitializeComponent();
-            Title = "Sipariş Onaylama";
+            Title = _PageSource == 2 ? "Teklif Onaylama" : "Sipariş Onaylama";
             using (GeneralLocalDB generalLocalDB = new GeneralLocalDB())
             {
                 if (Helper.sData.ActiveUser != null)

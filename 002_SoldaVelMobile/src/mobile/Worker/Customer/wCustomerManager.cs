@@ -333,7 +333,7 @@ namespace SoldaVel.Mobile.Worker.Customer
                                     for (int i = 0; i < OfflineCustomers.Count; i++)
                                     {
                                         eCustomerCard CustomerCard = OfflineCustomers[i];
-                                        eOperationResult<string> dorlariaCustomerResult = await saveCustomerCard(CustomerCard);
+                                        eOperationResult<string> dorlariaCustomerResult = await customerService.saveCustomerCard(CustomerCard);
 
                                         ///Kart Kaydı Başarılı ise
                                         if (dorlariaCustomerResult.IsSucceeded)

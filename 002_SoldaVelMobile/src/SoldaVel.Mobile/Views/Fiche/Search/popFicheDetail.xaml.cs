@@ -47,7 +47,7 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                 stackSelectAll.IsVisible = true;
                 using (GeneralLocalDB _gLocalDB = new GeneralLocalDB())
                 {
-                    _OrderCloseReasonList = _gLocalDB.GetOrderCloseReasonList();
+                    _OrderCloseReasonList = _Fiche.SOURCE == 5 ? _gLocalDB.GetOfferCloseReasonList() : _gLocalDB.GetOrderCloseReasonList();
                     if (_OrderCloseReasonList != null && _OrderCloseReasonList.Count > 0)
                     {
                         PickerOrderCloseReason.Items.Add("(Onayı Kaldır)");

@@ -1,16 +1,19 @@
 using SoldaVel.EntityMain.Stock;
 using SoldaVel.Mobile.Helper;
+using SoldaVel.Mobile.SQLiteManager.Stock;
 using SoldaVel.Mobile.Worker.Stock;
+using Rg.Plugins.Popup.Extensions;
 using Syncfusion.SfBusyIndicator.XForms;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace SoldaVel.Mobile.Views.Stock.Pictures
 {
     /// <summary>
-    /// Resimli ürün listesi; seçilen ürün kaynağa göre StockCardList.SelectCard ile işlenir.
+    /// Resimli ürün listesi; seçilen ürün kaynağa göre StockCardList.SelectCard ile işlenir, resme dokunulunca ürünün resim galerisi (Pictures) açılır.
     /// </summary>
     public class stockPictures : CustomControls.mCntPage
     {
@@ -25,8 +28,11 @@ namespace SoldaVel.Mobile.Views.Stock.Pictures
             lstPictures = new ListView { StyleId = "lstPictures", HasUnevenRows = true, ItemsSource = Pictures ?? new List<eStockPicture>() };
             lstPictures.ItemTemplate = new DataTemplate(() =>
             {
-                var image = new Image { HeightRequest = 120 };
+                var image = new Image { StyleId = "imgPicture", HeightRequest = 120 };
                 image.BindingContextChanged += (s, e) => image.Source = PictureSource((image.BindingContext as eStockPicture)?.PICTURE);
+                var zoom = new TapGestureRecognizer();
+                zoom.Tapped += imgPicture_Tapped;
+                image.GestureRecognizers.Add(zoom);
                 var code = new Label { FontAttributes = FontAttributes.Bold };
                 code.SetBinding(Label.TextProperty, "STOCKCODE");
                 var name = new Label();
@@ -52,6 +58,17 @@ namespace SoldaVel.Mobile.Views.Stock.Pictures
             {
                 return ImageSource.FromFile(picture);
             }
+        }
+
+        async void imgPicture_Tapped(object sender, EventArgs e)
+        {
+            var picture = (sender as Image)?.BindingContext as eStockPicture;
+            if (picture == null)
+                return;
+            IList<eStockPicture> all;
+            using (StockLocalDB db = new StockLocalDB())
+                all = db.GetPictureForItem(new List<string> { picture.STOCKCODE }) ?? new List<eStockPicture> { picture };
+            await Navigation.PushPopupAsync(new Main.Pictures(all.OrderBy(p => p.ORDERNR).Select(p => p.PICTURE).ToList(), picture.STOCKNAME, true));
         }
 
         async void lstPictures_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -660,13 +660,13 @@ namespace SoldaVel.Mobile.Views.Main
                     iTotalCount += finvoices.Count;
                 }
 
-                var finvoice_refunds = ficheDB.FicheListWilBeSaved(6);
+                var finvoice_refunds = ficheDB.FicheListWilBeSaved(1);
                 if (finvoice_refunds != null && finvoice_refunds.Count > 0)
                 {
                     iTotalCount += finvoice_refunds.Count;
                 }
 
-                var forders = ficheDB.FicheListWilBeSaved(17);
+                var forders = ficheDB.FicheListWilBeSaved(2);
                 if (forders != null && forders.Count > 0)
                 {
                     iTotalCount += forders.Count;

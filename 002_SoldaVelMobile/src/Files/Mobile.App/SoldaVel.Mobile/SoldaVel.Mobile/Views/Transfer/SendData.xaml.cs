@@ -45,6 +45,7 @@ namespace SoldaVel.Mobile.Views.Transfer
             using (var StockFicheDB = new StockFicheLocalDB())
             using (var CollectionDB = new CollectionLocalDB())
             using (var VisitDB = new VisitLocalDB())
+            using (var DeliveryDB = new OrderDeliveryLocalDB())
             {
                 _InvoiceList = FicheDB.FicheListWilBeSaved((int)FICHE_TYPE.INVOICE_ENTRY);
                 if (_InvoiceList != null && _InvoiceList.Count > 0)
@@ -76,6 +77,7 @@ namespace SoldaVel.Mobile.Views.Transfer
                     lblOrder.Text = $"SİPARİŞ FİŞLERİ ( 0 )";
                 }
                 //siparişler-teslimat
+                _OrderDeliveryList = DeliveryDB.FicheListWilBeSavedForTransfer();
                 if (_OrderDeliveryList != null && _OrderDeliveryList.Count > 0)
                 {
                     lblOrderDelivery.Text = $"SİPARİŞ TESLİMAT FİŞLERİ ( " + _OrderDeliveryList.Count.ToString() + " )";
