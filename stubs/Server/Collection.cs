@@ -1,10 +1,11 @@
-// Stand-in for the company's SoldaVel server: Fiche/SaveCollection (collections and payments: numbered, posted to the customer and to the cash/bank cards).
+// Stand-in for the company's SoldaVel server: Fiche/SaveCollection (collections and payments: numbered, posted to the customer and to the cash/bank cards) and Fiche/CollectionList.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using SoldaVel.EntityMain.Bank.BankCard;
 using SoldaVel.EntityMain.Cash.CashCard;
 using SoldaVel.EntityMain.Customer.CARD;
+using SoldaVel.EntityMain.lorlarixProcess.Collection;
 
 namespace SoldaVel.Server
 {
@@ -15,6 +16,7 @@ namespace SoldaVel.Server
         public static void Map(Dictionary<string, Handler> t)
         {
             t["Fiche/SaveCollection"] = SaveCollection;
+            t["Fiche/CollectionList"] = CollectionList;
         }
 
         static Answer SaveCollection(ServerStore store, JToken body)
@@ -74,8 +76,29 @@ namespace SoldaVel.Server
                         Ledger.CardBalance(db, l.CARD_CODE, sign * l.TOTAL);
                     }
                     Ledger.CustomerBalance(db, h.CUSTOMER_CODE, -sign * h.GENERAL_TOTAL);
+                    if (h.RootEnable && h.RootOrderNumber > 0 && db.Table<RouteCompletion>().Where(r => r.UserCode == h.RootUserCode && r.RootDate == h.DATE && r.CustomerCode == h.CUSTOMER_CODE).Count() == 0)
+                        db.Insert(new RouteCompletion { UserCode = h.RootUserCode, RootDate = h.DATE, CustomerCode = h.CUSTOMER_CODE });
                 });
                 return Answer.Ok(serial + number + " numaralı " + name.ToLowerInvariant() + " kaydedildi.", Ledger.Clean(h));
+            });
+        }
+
+        static Answer CollectionList(ServerStore store, JToken body)
+        {
+            var company = Ledger.Company(store, body, out string error);
+            if (error != null) return Answer.Fail(error);
+            var p = Ledger.Part<eCollectionSP>(body, "MyCollectionParameters") ?? new eCollectionSP();
+            return store.Use(db =>
+            {
+                var user = string.IsNullOrWhiteSpace(p.SalesmanCode) ? null : Ledger.UserRow(db, null, p.SalesmanCode);
+                var codes = user == null ? new[] { (p.SalesmanCode ?? "").Trim() } : new[] { user.SalesmanCode, user.PurchasemanCode };
+                var list = db.Table<CollectionRow>().Where(h => h.FIRM_NR == company.CompanyNumber).ToList()
+                    .Where(h => string.CompareOrdinal(h.DATE, p.BeginDate ?? "") >= 0 && string.CompareOrdinal(h.DATE, p.EndDate ?? "9999") <= 0
+                        && (codes[0] == "" || codes.Contains(h.SALESMAN_CODE)) && ((p.CustomerCode ?? "").Trim() == "" || h.CUSTOMER_CODE == p.CustomerCode.Trim())
+                        && (p.CollectionType < 0 || h.COLLECTIONTYPE == p.CollectionType))
+                    .OrderByDescending(h => h.DATE).ThenByDescending(h => h.ID)
+                    .Select(h => new CollectionWire { FicheHeader = Ledger.Clean(h), FicheLines = db.Table<CollectionLineRow>().Where(l => l.FicheID == h.ID).ToList() }).ToList();
+                return Answer.Ok(list.Count + " kayıt bulundu.", list);
             });
         }
     }

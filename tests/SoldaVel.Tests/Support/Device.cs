@@ -82,11 +82,12 @@ namespace SoldaVel.Tests.Support
 
         public void Download(params string[] modules)
         {
-            Phone.Invoke(async () =>
+            var done = Phone.Invoke(async () =>
             {
                 using (var manager = new SoldaVel.Mobile.Worker.Fiche.wFicheManager())
                     await manager.FileTransfer(new System.Collections.Generic.List<string>(modules), false);
             });
+            done?.Wait(TimeSpan.FromSeconds(60));
             Phone.WaitIdle();
         }
 

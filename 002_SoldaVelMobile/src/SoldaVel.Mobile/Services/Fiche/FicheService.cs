@@ -101,6 +101,13 @@ namespace SoldaVel.Mobile.Services.Fiche
             return await _Service.GetData(60, "Fiche/SaveCollection", _Parameters);
         }
 
+        public async Task<eOperationResult<List<COLLECTION>>> CollectionList(eCollectionSP Parameters)
+        {
+            ServiceObject<List<COLLECTION>> _Service = new ServiceObject<List<COLLECTION>>();
+            object _Parameters = new { MyCompany = sData.Company, MyCollectionParameters = Parameters };
+            return await _Service.GetData(120, "Fiche/CollectionList", _Parameters);
+        }
+
         public async Task<eOperationResult<STOCKFICHE>> SaveStockFiche(STOCKFICHE Fiche)
         {
             eOperationResult<STOCKFICHE> _R = new eOperationResult<STOCKFICHE>();

@@ -38,19 +38,37 @@ namespace SoldaVel.Mobile.Views.Collection
             base.OnAppearing();
         }
 
-        void GetCollectionList()
+        async void GetCollectionList()
         {
             if (!_Loaded)
                 return;
-            using (CollectionLocalDB CollectionLDB = new CollectionLocalDB())
+            eCollectionSP Parameters = new eCollectionSP
             {
-                eCollectionSP Parameters = new eCollectionSP
-                {
-                    BeginDate = dtBeginDate.Date.ToString(sData.DateStringFormatForDatabase()),
-                    EndDate = dtEndDate.Date.ToString(sData.DateStringFormatForDatabase()),
-                    Status = _Status
-                };
+                BeginDate = dtBeginDate.Date.ToString(sData.DateStringFormatForDatabase()),
+                EndDate = dtEndDate.Date.ToString(sData.DateStringFormatForDatabase()),
+                Status = _Status
+            };
+            using (CollectionLocalDB CollectionLDB = new CollectionLocalDB())
                 _List = CollectionLDB.GetCollectionList(Parameters) ?? new List<COLLECTION>();
+            if (_Status != (int)eCollectionStatus.GÖNDERİLECEK && await sData.isServerConnected())
+            {
+                sData.showIndicator(indicator);
+                Parameters.SalesmanCode = sData.ActiveUser.UserDetail.Salesman.CODE;
+                Parameters.CollectionType = -1;
+                using (FicheService FicheSRV = new FicheService())
+                {
+                    var Result = await FicheSRV.CollectionList(Parameters);
+                    if (Result.IsSucceeded)
+                    {
+                        var Local = _List;
+                        _List = JsonConvert.DeserializeObject<List<COLLECTION>>(Result.ReturnData.ToString()) ?? new List<COLLECTION>();
+                        foreach (var c in _List)
+                            c.FicheHeader.ID = Local.FirstOrDefault(l => l.FicheHeader.GUID != "" && l.FicheHeader.GUID == c.FicheHeader.GUID)?.FicheHeader.ID ?? 0;
+                    }
+                    else
+                        sData.ShortMessage(Result.Message);
+                }
+                sData.hideIndicator(indicator);
             }
             TextChanged();
         }
@@ -83,7 +101,7 @@ namespace SoldaVel.Mobile.Views.Collection
                 return;
             lstCollectionList.SelectedItem = null;
 
-            string[] Actions = _Status == (int)eCollectionStatus.GÖNDERİLECEK ? new[] { "İncele", "Yazdır", "Gönder", "Sil" } : new[] { "İncele", "Yazdır" };
+            string[] Actions = _Status == (int)eCollectionStatus.GÖNDERİLECEK ? new[] { "İncele", "Yazdır", "Gönder", "Sil" } : Collection.FicheHeader.ID > 0 ? new[] { "İncele", "Yazdır" } : new[] { "İncele" };
             string Selection = await DisplayActionSheet("Seçim", "Vazgeç", null, Actions);
             switch (Selection)
             {

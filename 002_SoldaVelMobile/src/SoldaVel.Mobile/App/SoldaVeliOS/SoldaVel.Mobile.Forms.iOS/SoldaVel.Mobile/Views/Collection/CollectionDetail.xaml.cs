@@ -27,7 +27,6 @@ namespace SoldaVel.Mobile.Views.Collection
             Title = "İşlem";
             this.Icon = "totalFiche.png";
             txtTotal.IsEditable = false;
-            PickerProcessType.SelectedItem = "Nakit";
             _Fiche = Fiche;
             _CollectionType = CollectionType;
             if (_CollectionType == 0)
@@ -35,6 +34,7 @@ namespace SoldaVel.Mobile.Views.Collection
                 PickerProcessType.Items.Clear();
                 PickerProcessType.Items.Add("Nakit");
             }
+            PickerProcessType.SelectedItem = "Nakit";
             txtOriginalPayer.Text = _Fiche.CUSTOMER_NAME;
             dtExpDate.Date = sData.DateTimeFromDatabase(DateTime.Now.Date.ToString("yyyy-MM-dd"));
             FillLists();
@@ -256,7 +256,7 @@ namespace SoldaVel.Mobile.Views.Collection
 
         void ClearAllItems()
         {
-            PickerProcessType.SelectedItem = null;
+            PickerProcessType.SelectedIndex = 0;
             SetCashBankCode();
             txtTotal.Text = "0";
             dtExpDate.Date = sData.DateTimeFromDatabase(DateTime.Now.Date.ToString("yyyy-MM-dd"));
