@@ -5,6 +5,7 @@ using SoldaVel.Mobile.Model.lorlarixProcess.ItemLine;
 using SoldaVel.Mobile.Model.lorlarixProcess.Stock;
 using SoldaVel.Mobile.SQLiteManager.Fiche;
 using SoldaVel.Mobile.Worker.Fiche;
+using SoldaVel.Mobile.Worker.Stock;
 using Rg.Plugins.Popup.Extensions;
 using Syncfusion.SfBusyIndicator.XForms;
 using System.Collections.Generic;
@@ -79,6 +80,8 @@ namespace SoldaVel.Mobile.Views.Stock
             if (Source == 0)
             {
                 var Auth = sData.ActiveUser.AuthorizationDetail;
+                using (wStockManager ws = new wStockManager())
+                    card = await ws.GetCard(card.CODE, LineType) ?? card;
                 eTempItemLine tl = null;
                 bool isUpdate = false;
                 if (sData.ActiveUser.GeneralSettings.CombineSameCode)
