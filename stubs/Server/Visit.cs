@@ -87,7 +87,7 @@ namespace SoldaVel.Server
                 {
                     db.Insert(v);
                     bool done = db.Table<RouteCompletion>().Where(r => r.UserCode == v.RootUserCode && r.RootDate == v.StartDate && r.CustomerCode == v.CustomerCode).Count() > 0;
-                    if (v.RootEnable && v.CustomerCode.Trim() != "" && v.RootUserCode.Trim() != "" && !done)
+                    if (v.RootEnable && v.RootOrderNumber > 0 && v.CustomerCode.Trim() != "" && v.RootUserCode.Trim() != "" && !done)
                         db.Insert(new RouteCompletion { UserCode = v.RootUserCode, RootDate = v.StartDate, CustomerCode = v.CustomerCode });
                 });
                 return Answer.Ok("Ziyaret kaydedildi.", v);

@@ -97,7 +97,9 @@ namespace SoldaVel.Tests
                 var (order, lines, barcode) = OpenOrder(device);
                 Pick(device, order);
                 Assert.Contains("[ 0000000000000 ] kodlu ürün bulunamadı.", device.Run("tap Ürün Ara", "tap imgCamera", "scan 0000000000000"));
-                Assert.Contains("toast: Hiçbir ürünün teslimatı yapılmamış.", device.Run("answer Tamam", "tap Toplam", "tap İşlemler", "tap İrsaliyele"));
+                while (device.Phone.DialogOpen)
+                    device.Run("answer Tamam");
+                Assert.Contains("toast: Hiçbir ürünün teslimatı yapılmamış.", device.Run("tap Toplam", "tap İşlemler", "tap İrsaliyele"));
 
                 device.Phone.Invoke(() => SoldaVel.Mobile.Helper.sData.ActiveUser.AuthorizationDetail.LessDelivery = false);
                 device.Run("tap Ürün Ara", "tap imgCamera", "scan " + barcode, "tap btnSave");
