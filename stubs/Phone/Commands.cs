@@ -1,4 +1,4 @@
-// The phone: the commands (tap, type, pick, toggle, date, row, answer, scan, back, refresh) run on the UI thread.
+// The phone (stand-in for the Android device): the commands (tap, type, pick, toggle, date, row, answer, scan, back, refresh) run on the UI thread.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// The phone: starts the Android head's launcher activity on its own UI thread, prints the screen and runs the commands.
+// The phone (stand-in for the Android device): starts the Android head's launcher activity on its own UI thread, prints the screen and runs the commands.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

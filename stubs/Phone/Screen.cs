@@ -1,4 +1,4 @@
-// The phone: how it prints the screen (top page or popup, its elements, toasts, errors and the open dialog).
+// The phone (stand-in for the Android device): how it prints the screen (top page or popup, its elements, toasts, errors and the open dialog).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The phone's UI thread: one thread, one work queue, counting the async void operations that run on it.
+// The phone (stand-in for the Android device)'s UI thread: one thread, one work queue, counting the async void operations that run on it.
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.ExceptionServices;

@@ -43,6 +43,7 @@ namespace SoldaVel.Mobile.Views.Stock.StockFiche.Search
 			SegFicheTypeControl.SelectedIndex = 0;
 
 			PageLoaded = true;
+			if (_Parameters.Status == 3) GetFicheList();
 			sData.hideIndicator(indicator);
 
 		}
