@@ -111,9 +111,6 @@ namespace SoldaVel.Tests
                 screen = device.Run("type txtBarcode 8690000000999", "pick PickerUnit KOLİ", "tap btnSaveBarcode");
                 Assert.Contains("toast: 8690000000999 barkodu ST007 kodlu ürüne kaydedildi.", screen);
                 Assert.Contains(device.Store.All<eStockBarcode>(), b => b.BARCODE == "8690000000999" && b.STOCKCODE == "ST007" && b.UNITPOINTER == 2);
-                string general = device.Phone.Invoke(() => Path.Combine(SoldaVel.Mobile.Helper.sData.CompanyDBPath(), "General.db3"));
-                using (var db = new SQLite.SQLiteConnection(general))
-                    Assert.Equal("ST007", db.Table<eStockBarcode>().Where(b => b.BARCODE == "8690000000999").First().STOCKCODE);
 
                 screen = device.Run("tap STOK", "tap STOK KART DETAY", "pick SegStkCardControl Barkod", "type txtSearchByBarcode 8690000000999", "tap btnSearchByBarcode");
                 Assert.Contains("label: KOD : ST007", screen);

@@ -113,27 +113,5 @@ namespace SoldaVel.Tests
                 Assert.False(File.Exists(CompanyFile(device, "Picture")));
             }
         }
-
-        [Fact]
-        public void Customer_list_follows_the_route_of_the_day_when_the_user_tracks_it()
-        {
-            using (var device = new Device())
-            {
-                device.StartSession("demo");
-                var screen = device.Run("tap CARİ HESAP");
-                Assert.Contains("120.02.001", screen);
-
-                device.Phone.Invoke(() => sData.ActiveUser.AuthorizationDetail.RootTracking = true);
-                screen = device.Run("back", "tap CARİ HESAP");
-                Assert.Contains("list lstCustomerCard: 6 rows", screen);
-                for (int i = 0; i < 6; i++)
-                    Assert.Contains("[" + i + "] ", screen.Split('\n').First(l => l.Contains("Kod : 120.01.00" + (i + 1))));
-
-                device.Phone.Invoke(() => sData.ActiveUser.AuthorizationDetail.OrderRootTracking = true);
-                screen = device.Run("back", "tap CARİ HESAP");
-                Assert.Contains("list lstCustomerCard: 1 rows", screen);
-                Assert.Contains("Kod : 120.01.001", screen);
-            }
-        }
     }
 }

@@ -672,22 +672,6 @@ namespace SoldaVel.Mobile.SQLiteManager.Stock
             });
         }
 
-        public void InsertBarcode(eStockBarcode Barcode)
-        {
-            try
-            {
-                SQLiteConnection generalSqlConnection = DependencyService.Get<ISqLiteConnection>().GetSqLiteConnection(sData.CompanyDBPath(), "General.db3");
-                lock (locker)
-                {
-                    generalSqlConnection.CreateTable<eStockBarcode>();
-                    generalSqlConnection.Insert(Barcode);
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
         /// <summary>
         /// Detay Bilgisi İçerir. ( flashpage için)
         /// </summary>

@@ -177,8 +177,6 @@ namespace SoldaVel.Mobile.Views.Stock.Barcode
                 Model.eOperationResult<string> Result = await w.SaveBarcode(aBarcodeEntity);
                 if (Result.IsSucceeded)
                 {
-                    using (SQLiteManager.Stock.StockLocalDB local = new SQLiteManager.Stock.StockLocalDB())
-                        local.InsertBarcode(aBarcodeEntity);
                     stackBarcode.IsVisible = false;
                     stackSave.IsVisible = false;
                     await Task.Delay(50);
