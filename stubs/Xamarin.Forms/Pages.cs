@@ -69,6 +69,7 @@ namespace Xamarin.Forms
         {
             if (_appeared) return;
             _appeared = true;
+            TakeFocus(this);
             OnAppearing();
             Appearing?.Invoke(this, EventArgs.Empty);
             foreach (var p in VisibleChildPages.ToList()) p?.SendAppearing();
@@ -357,7 +358,7 @@ namespace Xamarin.Forms
         Page _mainPage;
         internal readonly List<Page> ModalStackInternal = new List<Page>();
 
-        public Application() { _current = this; NavigationProxy = new NavImpl(null); }
+        public Application() { _current = this; VisualElement.s_focused = null; NavigationProxy = new NavImpl(null); }
         public static Application Current { get => _current; set => _current = value; }
         public INavigation NavigationProxy { get; }
         public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();

@@ -80,10 +80,21 @@ namespace Xamarin.Forms
         public event EventHandler SizeChanged;
         public event EventHandler MeasureInvalidated;
 
+        // One view holds the focus, as on the device: focusing another, or a page or popup that appears, takes it away.
+        internal static VisualElement s_focused;
+
+        internal static void TakeFocus(Element page)
+        {
+            for (Element e = s_focused; e != null; e = e.Parent) if (e == page) return;
+            s_focused?.Unfocus();
+        }
+
         public bool Focus()
         {
             if (!IsEnabled || !IsVisible) return false;
             if (IsFocused) return true;
+            s_focused?.Unfocus();
+            s_focused = this;
             SetValue(IsFocusedPropertyKey, true);
             Focused?.Invoke(this, new FocusEventArgs(this, true));
             return true;
@@ -92,6 +103,7 @@ namespace Xamarin.Forms
         public void Unfocus()
         {
             if (!IsFocused) return;
+            if (s_focused == this) s_focused = null;
             SetValue(IsFocusedPropertyKey, false);
             Unfocused?.Invoke(this, new FocusEventArgs(this, false));
         }

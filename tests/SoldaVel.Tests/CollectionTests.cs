@@ -69,7 +69,8 @@ namespace SoldaVel.Tests
                 Assert.Contains("picker PickerProcessType: Nakit (1 items)", screen);
 
                 Assert.Contains("[1] K02 | Araç Kasası 34 ABC 12", device.Run("tap txtCardCode"));
-                Assert.Contains("entry txtCardCode: K02", device.Run("row lstCardList K02", "tap btnSelect"));
+                Assert.Contains("entry txtCardCode: K03", device.Run("row lstCardList K03", "tap btnSelect"));
+                Assert.Contains("entry txtCardCode: K02", device.Run("tap txtCardCode", "row lstCardList K02", "tap btnSelect"));
                 device.Run("type txtTotal 1000", "tap Ekle", "type txtTotal 50", "tap Ekle");
                 Assert.Contains("label: Toplam Tutar: 1,050.00", device.Run("tap Toplam"));
                 Assert.Contains("toast: Tahsilat transfer işlemi başarıyla tamamlandı.", Save(device));
@@ -139,7 +140,7 @@ namespace SoldaVel.Tests
         }
 
         [Fact]
-        public void Mistakes_are_refused_an_open_collection_is_finished_first_and_sending_needs_the_server()
+        public void Mistakes_are_refused_an_open_collection_is_finished_first_and_an_unsent_one_is_corrected_and_sent()
         {
             using (var device = new Device())
             {
@@ -159,8 +160,11 @@ namespace SoldaVel.Tests
                 Assert.Contains("toast: Sunucu bağlantısı sağlanamadı.", screen);
                 Assert.Contains("list lstCollectionList: 1 rows", screen);
                 device.StartServer();
-                Assert.Contains("list lstCollectionList: 0 rows", device.Run("row lstCollectionList 0", "answer Gönder"));
-                Assert.Equal(75, Last(device).GENERAL_TOTAL);
+                Assert.Contains("== Yıldız Market Ltd. Şti. - TAHSİLAT (pageCollection)", device.Run("row lstCollectionList 0", "answer Düzenle"));
+                device.Run("type txtTotal 25", "tap Ekle", "tap Toplam");
+                Save(device);
+                Assert.Contains("list lstCollectionList: 0 rows", device.Run("back", "tap TAHSİLAT", "tap TRANSFER EDİLMEYENLER", "row lstCollectionList 0", "answer Gönder"));
+                Assert.Equal(100, Last(device).GENERAL_TOTAL);
             }
         }
     }

@@ -86,7 +86,7 @@ namespace SoldaVel.Tests
                 Assert.Contains("== Yıldız Market Ltd. Şti. (pageCustomerDetail)", screen);
                 Assert.Contains("tabs: *Genel* | İletişim | Yetkililer | Analiz | Grafikler | İşlemler", screen);
                 Assert.Contains("label: 9480012345", screen);
-                Assert.Contains("label: 18,450.75", screen);
+                Assert.Contains("label: 18,450.75\nlabel: E-FATURA\nlabel: :\nlabel: EVET", screen);
 
                 Assert.Contains("ADRES NO: 1 | Caferağa Mah. Moda Cad. No:45    İstanbul  Kadıköy | TELEFON 1 | : | 02163451200 | GPS (KONUM) | : | 40.9876 | 29.0265", device.Run("tap İletişim"));
                 Assert.Contains("Satın Alma Müdürü | Hakan Yıldız | TELEFON | 05320012345 | E-MAIL | siparis@yildizmarket.com.tr", device.Run("tap Yetkililer"));

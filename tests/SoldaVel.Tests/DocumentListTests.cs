@@ -12,7 +12,7 @@ namespace SoldaVel.Tests
         static readonly CultureInfo Tr = new CultureInfo("tr-TR");
 
         static string NewInvoice(Device d, string amount = "10") => d.Run("tap FATURA", "tap SATIŞ FATURASI", "row lstCustomerCard 120.01.003", "row lstCustomerAddress 0", "tap btnSelect",
-            "tap Ürün Ara", "type txtSearchByCode ST001", "tap btnSearchByCode", "row lstStockCard ST001", "type txtAmount " + amount, "tap btnAddItem", "back", "tap Toplam");
+            "tap Ürün Ara", "type txtSearchByCode ST001", "tap btnSearchByCode", "row lstStockCard ST001", "type txtAmount " + amount, "tap btnAddItem", "back", "tap Toplam", "tap MENÜ");
 
         static FicheRow Last(Device d, int source, string customer) =>
             d.Store.Use(db => db.Table<FicheRow>().Where(f => f.SOURCE == source && f.CUSTOMERCODE == customer).OrderByDescending(f => f.ID).First());
@@ -70,7 +70,7 @@ namespace SoldaVel.Tests
                 var screen = device.Run("row lstFicheList Fiş No : " + edited.DOCUMENT_SERIAL + " " + edited.DOCUMENT_NUMBER, "answer Düzenle", "tap Liste", "row lstSelectedItems 0", "answer Güncelle",
                     "type txtLineAmount 12", "tap stackSaveTempLine");
                 Assert.Contains("MİKTAR : 12.00 ADET", screen);
-                Assert.Contains("toast: Fiş başarıyla kaydedildi", device.Run("tap Toplam", "tap KAYDET", "answer Kaydet"));
+                Assert.Contains("toast: Fiş başarıyla kaydedildi", device.Run("tap Toplam", "tap MENÜ", "tap KAYDET", "answer Kaydet"));
                 var after = device.Store.Use(db => db.Find<FicheRow>(edited.ID));
                 Assert.Equal(edited.DOCUMENT_NUMBER, after.DOCUMENT_NUMBER);
                 Assert.Contains(Lines(device, edited.ID), l => l.AMOUNT == 12);
@@ -83,8 +83,9 @@ namespace SoldaVel.Tests
             using (var device = new Device())
             {
                 device.StartSession();
-                NewInvoice(device);
-                Assert.Contains("toast: Ortak fiş başarıyla kaydedildi", device.Run("tap MENÜ", "tap ORTAK FİŞ", "answer Kaydet"));
+                var menu = NewInvoice(device);
+                Assert.Contains("label: KAYDET", menu);
+                Assert.Contains("toast: Ortak fiş başarıyla kaydedildi", device.Run("tap ORTAK FİŞ", "answer Kaydet"));
                 var common = device.Store.Use(db => db.Table<CommonFicheRow>().OrderByDescending(f => f.ID).First());
 
                 var screen = device.Run("tap ORTAK FİŞ", "tap ORTAK / FATURALAR");

@@ -17,7 +17,7 @@ namespace SoldaVel.Tests
 
         static string Save(Device device)
         {
-            device.Run("tap Toplam", "tap stackSave");
+            device.Run("tap Toplam", "tap MENÜ", "tap stackSave");
             return device.Run("answer Kaydet");
         }
 
@@ -41,10 +41,10 @@ namespace SoldaVel.Tests
                 device.Run("tap Liste", "row lstSelectedItems ST001", "answer Güncelle", "type txtLineDisc3 10");
                 var list = device.Run("tap Güncelle");
                 Assert.Contains("NET FİYAT : 5.45   NET TUTAR : 16.34", list);
-                device.Run("tap Toplam", "tap stackGeneralDiscount", "type txtDiscrate4 5");
+                device.Run("tap Toplam", "tap MENÜ", "tap stackGeneralDiscount", "type txtDiscrate4 5");
                 var total = device.Run("tap btnCalculateDiscount");
                 Assert.Contains("label: ÜRÜN TOPLAMI\nlabel: 157.00\nlabel: İNDİRİM TOPLAMI\nlabel: 19.86\nlabel: ARA TOPLAM\nlabel: 137.14\nlabel: KDV TOPLAMI\nlabel: 13.71\nlabel: GENEL TOPLAM\nlabel: 150.85", total);
-                var saved = Save(device);
+                var saved = device.Run("tap stackSave", "answer Kaydet");
                 Assert.Contains("toast: Fiş başarıyla kaydedildi", saved);
                 Assert.Contains("(PrintFiche)", saved);
 
@@ -66,7 +66,7 @@ namespace SoldaVel.Tests
                 device.StartSession("demo");
                 device.Run("tap FATURA", "tap SATIŞ FATURASI", "row lstCustomerCard 120.01.002");
                 Add(device, "ST003", "2");
-                device.Run("tap Toplam", "tap stackWait");
+                device.Run("tap Toplam", "tap MENÜ", "tap stackWait");
                 Assert.Contains("toast: Fiş bekleyen işlemler listesine alındı.", device.Run("answer Beklemeye Al"));
                 var waiting = device.Run("tap FATURA", "tap BEKLEYEN / FATURALAR");
                 Assert.Contains("list lstFicheList: 1 rows", waiting);

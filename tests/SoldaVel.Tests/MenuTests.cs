@@ -66,8 +66,8 @@ namespace SoldaVel.Tests
                 foreach (var item in new[] { "CARİ HESAP", "SATIŞ / FATURASI", "ALIŞ / FATURASI", "CARİ BAKİYE / LİSTESİ", "CARİ HAREKET / LİSTESİ" })
                     Assert.Contains(item, screen);
 
-                device.Run("tap btnClose");
-                Assert.Contains("toast: Favori menüsünden başarıyla kaldırıldı.", device.Run("tap favCustomerMenu"));
+                Assert.Contains("toast: Favori menüsünden başarıyla kaldırıldı.", device.Run("tap userMenu1.png", "answer Kaldır"));
+                Assert.Contains("image favCustomerMenu: userMenu0.png", device.Run("tap btnClose"));
                 Assert.DoesNotContain("CARİ HESAP", device.Run("tap FAVORİLER"));
 
                 // Another user sees only the favourites that his authorization and his reports allow.

@@ -101,10 +101,24 @@ namespace SoldaVel.Mobile.Views.Collection
                 return;
             lstCollectionList.SelectedItem = null;
 
-            string[] Actions = _Status == (int)eCollectionStatus.GÖNDERİLECEK ? new[] { "İncele", "Yazdır", "Gönder", "Sil" } : Collection.FicheHeader.ID > 0 ? new[] { "İncele", "Yazdır" } : new[] { "İncele" };
+            string[] Actions = _Status == (int)eCollectionStatus.GÖNDERİLECEK ? new[] { "Düzenle", "İncele", "Yazdır", "Gönder", "Sil" } : Collection.FicheHeader.ID > 0 ? new[] { "İncele", "Yazdır" } : new[] { "İncele" };
             string Selection = await DisplayActionSheet("Seçim", "Vazgeç", null, Actions);
             switch (Selection)
             {
+                case "Düzenle":
+                    using (CollectionLocalDB CollectionLDB = new CollectionLocalDB())
+                    {
+                        eCollectionFiche Active = CollectionLDB.GetActiveFiche();
+                        if (Active != null)
+                            await DisplayAlert("Uyarı !", Active.COLLECTION_HEADER + " fişi bulundu. Öncelikle bu fişi tamamlayın.", "Tamam");
+                        else
+                        {
+                            Collection.FicheHeader.STATUS = (int)eCollectionStatus.BEKLİYOR;
+                            CollectionLDB.Update(Collection.FicheHeader);
+                        }
+                    }
+                    await Navigation.PushAsync(new pageCollection(null, Collection.FicheHeader.COLLECTIONTYPE));
+                    break;
                 case "İncele":
                     string Detail = string.Join("\n", (Collection.FicheLines ?? new List<eCollectionFicheLine>())
                         .Select(l => l.PROCESSTYPENAME + " " + l.CARD_NAME + " " + l.CHECK_BOND_NUMBER + " : " + sData.convertStringFromDouble("N2", l.TOTAL)));

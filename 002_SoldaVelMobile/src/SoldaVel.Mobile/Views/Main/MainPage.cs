@@ -12,6 +12,11 @@ namespace SoldaVel.Mobile.Views.Main
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             SetMenuLabel();
+            MessagingCenter.Subscribe<UserMenu, string>(this, "popFavoriteMenu", (page, result) =>
+            {
+                LoadMainMenuFavoriteIcon();
+                LoadSubMenuFavoriteIcon();
+            });
         }
 
         protected override void OnAppearing()

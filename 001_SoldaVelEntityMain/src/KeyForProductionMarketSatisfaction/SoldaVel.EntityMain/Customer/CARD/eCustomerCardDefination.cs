@@ -30,6 +30,7 @@ namespace SoldaVel.EntityMain.Customer.CARD
         private int _CUSTOMERTYPE;
         private string _DISCOUNTCODE;
         private int _PRICELISTNO;
+        private int _CAREFATFLAG;
 
         public eCustomerCardDefination()
         {
@@ -61,6 +62,7 @@ namespace SoldaVel.EntityMain.Customer.CARD
             CUSTOMERTYPE = 0;
             DISCOUNTCODE = "";
             PRICELISTNO = 0;
+            CAREFATFLAG = 0;
         }
         public int ID
         {
@@ -263,6 +265,11 @@ namespace SoldaVel.EntityMain.Customer.CARD
         {
             get { return _PRICELISTNO; }
             set { _PRICELISTNO = value; }
+        }
+        public int CAREFATFLAG 
+        {
+            get { return _CAREFATFLAG; }
+            set { _CAREFATFLAG = value; }
         }
     }
 }

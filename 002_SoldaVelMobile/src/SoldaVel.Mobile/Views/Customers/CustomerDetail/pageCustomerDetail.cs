@@ -13,7 +13,10 @@ namespace SoldaVel.Mobile.Views.Customers.CustomerDetail
             var general = new DetailGeneral { BindingContext = CardDetail.CardDefination };
             general.stackCustomerBalance.IsVisible = sData.ActiveUser.AuthorizationDetail.ShowCustomerBalance;
             if (CardDetail.CardDefination != null)
+            {
                 general.lblBakiye.Text = sData.convertStringFromDouble(sData.TotalDecimal(), CardDetail.CardDefination.MAINBALANCE);
+                general.lblEfatura.Text = CardDetail.CardDefination.CAREFATFLAG == 1 ? "EVET" : "HAYIR";
+            }
 
             Children.Add(general);
             Children.Add(new DetailAddress(CardDetail.Address));
