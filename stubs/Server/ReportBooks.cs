@@ -119,10 +119,9 @@ namespace SoldaVel.Server
 
         public IEnumerable<eCustomerCardDefination> CustomersFor(eReportParameter p)
         {
-            string c1 = (p.CustomerCode ?? "").Trim(), c2 = (p.CustomerCode2 ?? "").Trim(), name = Ledger.Fold((p.CustomerName ?? "").Trim());
+            string c1 = (p.CustomerCode ?? "").Trim(), c2 = (p.CustomerCode2 ?? "").Trim();
             if (c2 == "" && c1 != "") c2 = c1;
             return Customers.Where(c => (c1 == "" || string.CompareOrdinal(c.CODE, c1) >= 0) && (c2 == "" || string.CompareOrdinal(c.CODE, c2) <= 0)
-                && (name == "" || Ledger.Fold(c.DEFINITION_).Contains(name))
                 && Same(p.GroupCode, c.GROUPCODE) && Same(p.AreaCode, c.AREACODE) && Same(p.SectorCode, c.SECTORCODE) && Same(p.DelegateCode, c.DELEGATECODE))
                 .OrderBy(c => c.CODE);
         }

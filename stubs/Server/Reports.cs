@@ -206,7 +206,7 @@ namespace SoldaVel.Server
                     open -= amount;
                     var date = ReportBooks.Day(f.DATE);
                     var due = date.AddDays(b.PayDays(f.PAYMENT_NO));
-                    if (p.TerminDate != default && due > p.TerminDate.Date) continue;
+                    if (p.TerminDate != default && due > p.TerminDate.Date || !In(date, p)) continue;
                     lines.Add((due, new { VadeTarihi = due, CariKodu = c.CODE, CariUnvan = c.DEFINITION_, Tarih = date, EvrakSeri = f.DOCUMENT_SERIAL ?? "", EvrakNo = f.DOCUMENT_NUMBER.ToString(),
                         GecikmeGun = Math.Max(0, (day - due).Days), Tutar = amount }));
                 }

@@ -54,9 +54,16 @@ namespace SoldaVel.Tests
                 }
 
                 Assert.Contains("== popup popFicheDetail", device.Run("row reportGrid ASF | 1 |"));
-                screen = device.Run("tap Kapat", "back", "back", "tap CARİ BAKİYE LİSTESİ", "tap Göster");
+                screen = device.Run("tap Kapat", "back", "back", "tap CARİ BAKİYE LİSTESİ", "tap txtCardCode", "row lstCardList 120.01.001", "tap btnSelect",
+                    "tap txtCardCode2", "row lstCardList 120.01.005", "tap btnSelect", "tap Göster");
+                Assert.Equal(5, Rows(screen).Length);
                 var line = Rows(screen).Single(r => r.Contains("120.01.001"));
                 Assert.Equal(running, Amount(Cell(line, 4)));
+
+                var from = DateTime.Today.AddDays(-60);
+                screen = device.Run("back", "back", "tap YAPILACAK TAHSİLATLAR", "date dtDate1 " + from.ToString("yyyy-MM-dd"), "tap Göster");
+                Assert.NotEmpty(Rows(screen));
+                Assert.All(Rows(screen), r => Assert.True(DateTime.ParseExact(Cell(r, 3), "dd-MM-yyyy", null) >= from));
             }
         }
 
