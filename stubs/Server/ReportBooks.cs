@@ -142,7 +142,7 @@ namespace SoldaVel.Server
             string name = (p.WarehouseCode ?? p.WarehouseName ?? "").Trim();
             if (name == "") return null;
             var w = Warehouses.FirstOrDefault(x => string.Equals(x.NAME, name, StringComparison.OrdinalIgnoreCase) || x.NR.ToString() == name);
-            return w?.NR ?? p.WarehouseNR;
+            return w?.NR ?? (p.WarehouseNR < 0 ? null : p.WarehouseNR);
         }
 
         public string WarehouseName(int nr) => Warehouses.FirstOrDefault(w => w.NR == nr)?.NAME ?? nr.ToString();
@@ -156,13 +156,22 @@ namespace SoldaVel.Server
                     yield return (f, l, (Sales(f) != Return(f) ? -1 : 1) * l.AMOUNT);
         }
 
-        public double Cost(string code, DateTime until)
+        public double Cost(string code, DateTime until, DateTime from = default)
         {
-            var buys = Invoices(false).Where(f => !Return(f) && Day(f.DATE) <= until).SelectMany(f => Lines[f.ID]).Where(l => l.STOCK_CODE == code && l.AMOUNT > 0).ToList();
+            var buys = Invoices(false).Where(f => !Return(f) && Day(f.DATE) >= from && Day(f.DATE) <= until).SelectMany(f => Lines[f.ID]).Where(l => l.STOCK_CODE == code && l.AMOUNT > 0).ToList();
             double qty = buys.Sum(l => l.AMOUNT);
             if (qty > 0) return Math.Round(buys.Sum(l => NetTotal(l)) / qty, 4);
             var list = Prices.Where(p => p.STOCKCODE == code && Ledger.Fold(p.LISTNAME).Contains("ALIS")).OrderBy(p => p.LISTNO).FirstOrDefault();
             return list?.PRICE ?? 0;
+        }
+
+        public double Price(string code, DateTime day, string choice)
+        {
+            if (int.TryParse(choice, out int list)) return Prices.FirstOrDefault(x => x.STOCKCODE == code && x.LISTNO == list)?.PRICE ?? 0;
+            var last = Invoices(false).Where(f => !Return(f) && Day(f.DATE) <= day).OrderByDescending(f => f.DATE).ThenByDescending(f => f.TIME).ThenByDescending(f => f.ID)
+                .SelectMany(f => Lines[f.ID]).FirstOrDefault(l => l.STOCK_CODE == code && l.AMOUNT > 0);
+            if (last != null && choice.StartsWith("SA-")) return choice == "SA-NET" ? Math.Round(NetTotal(last) / last.AMOUNT, 4) : last.PRICE;
+            return Cost(code, day, new DateTime(day.Year, 1, 1));
         }
 
         public static double NetTotal(FicheLineRow l) => l.NET_TOTAL != 0 ? l.NET_TOTAL : l.TOTAL - l.DISC_TOTAL;

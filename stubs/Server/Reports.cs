@@ -302,7 +302,7 @@ namespace SoldaVel.Server
             var later = b.StockMoves().Where(x => ReportBooks.Day(x.Fiche.DATE) > day && (wh == null || x.Line.WAREHOUSENO == wh)).GroupBy(x => x.Line.STOCK_CODE).ToDictionary(g => g.Key, g => g.Sum(x => x.Qty));
             var lines = b.StocksFor(p).Select(s =>
             {
-                double qty = Math.Round(b.StockBalance(s.CODE, wh) - (later.TryGetValue(s.CODE, out var d) ? d : 0), 4), cost = Math.Round(b.Cost(s.CODE, day), 2);
+                double qty = Math.Round(b.StockBalance(s.CODE, wh) - (later.TryGetValue(s.CODE, out var d) ? d : 0), 4), cost = Math.Round(b.Price(s.CODE, day, p.CostPrice ?? ""), 2);
                 return new { StokKodu = s.CODE, StokCinsi = s.NAME, Bakiye = qty, Fiyat = cost, Tutar = Math.Round(qty * cost, 2) };
             }).Where(x => Math.Abs(x.Bakiye) > 0.0001).Cast<object>().ToList();
             return One(new { StokKodu = p.StockCode ?? "", StokCinsi = p.StockName ?? "" }, lines);

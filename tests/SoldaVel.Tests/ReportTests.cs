@@ -81,6 +81,11 @@ namespace SoldaVel.Tests
                 Assert.Contains("toast: Stok seçiniz.", screen);
                 screen = device.Run("tap txtCardCode", "row lstCardList ST007", "tap btnSelect", "tap Göster");
                 Assert.Equal(balance, Amount(Cell(Rows(screen).Single(r => r.Contains("Merkez Depo")), 4)));
+                var total = Rows(screen).Sum(r => Amount(Cell(r, 4)));
+
+                screen = device.Run("back", "back", "tap STOK ENVANTER RAPORU", "pick PickerWarehouseList Tüm Depolar", "pick PickerCostList SATIŞ FİYATI 1", "tap Göster");
+                var item = Rows(screen).Single(r => Cell(r, 0) == "ST007");
+                Assert.Equal((total, "38,00"), (Amount(Cell(item, 2)), Cell(item, 3)));
 
                 screen = device.Run("back", "back", "tap EN ÇOK SATILAN ÜRÜNLER", "tap Göster");
                 var quantities = Rows(screen).Select(r => Amount(Cell(r, 2))).ToList();
