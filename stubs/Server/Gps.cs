@@ -53,7 +53,7 @@ namespace SoldaVel.Server
         {
             var p = ReportApi.Params(body);
             if (p == null || string.IsNullOrWhiteSpace(p.SalesmanCode)) return Answer.Fail("Satış temsilcisi seçiniz.");
-            DateTime d1 = p.Date1.Date, d2 = p.Date2 == default ? DateTime.MaxValue : p.Date2.Date.AddDays(1);
+            DateTime d1 = p.Date1.Date, d2 = d1.AddDays(1);
             string code = p.SalesmanCode.Trim();
             var list = store.Use(db => db.Table<GpsTrackRow>().Where(r => r.UserName == code && r.TrackDate >= d1 && r.TrackDate < d2).ToList())
                 .OrderBy(r => r.TrackDate).ThenBy(r => Minutes(r.TrackTime)).ThenBy(r => r.ID).ToList();

@@ -88,6 +88,10 @@ namespace SoldaVel.Tests
                 Assert.Contains("| pin 1 ", screen);
                 Assert.Contains("Saat : 13:10", screen);
 
+                screen = device.Run("back", "type txtSalesmanCode S001", "date dtDate1 " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), "tap Görüntüle");
+                Assert.Contains("Saat : 08:42", screen);
+                Assert.DoesNotContain("Saat : 09:05", screen);
+
                 screen = device.Run("back", "type txtSalesmanCode  ", "tap Görüntüle");
                 Assert.Contains("toast: Plasiyer kodu boş bırakılamaz..", screen);
             }
