@@ -238,7 +238,8 @@ namespace SoldaVel.Server
         static Answer FicheCost(ReportBooks b, eReportParameter p)
         {
             var codes = new HashSet<string>(b.CustomersFor(p).Select(c => c.CODE));
-            var fiches = b.Invoices(true).Where(f => !ReportBooks.Return(f) && (p.DocumentNumber > 0 || In(ReportBooks.Day(f.DATE), p)) && codes.Contains(f.CUSTOMERCODE)).ToList();
+            int kind = int.TryParse(p.GeneralCode, out var k) ? k : 1;
+            var fiches = b.Fiches.Where(f => f.SOURCE == kind && (p.DocumentNumber > 0 || ReportBooks.Sales(f) && !ReportBooks.Return(f) && In(ReportBooks.Day(f.DATE), p)) && codes.Contains(f.CUSTOMERCODE)).ToList();
             if (p.DocumentNumber > 0) fiches = fiches.Where(f => f.DOCUMENT_NUMBER == p.DocumentNumber && (string.IsNullOrWhiteSpace(p.DocumentSerial) || f.DOCUMENT_SERIAL == p.DocumentSerial)).ToList();
             var lines = fiches.SelectMany(f => b.Lines[f.ID].Select(l => (f, l))).Where(x => !string.IsNullOrEmpty(x.l.STOCK_CODE)).GroupBy(x => x.l.STOCK_CODE).OrderBy(g => g.Key)
                 .Select(g =>

@@ -52,6 +52,10 @@ namespace SoldaVel.Tests
                 screen = device.Run("answer Fiş Analizi");
                 Assert.Contains("== FATURA KARLILIK DURUMU (ReportPage)", screen);
                 Assert.Contains("ST001 | Doğal Kaynak Suyu 0,5 L | 10,00", screen);
+
+                screen = device.Run("back", "pick SegFicheTypeControl Alışlar", "date dtBeginDate " + System.DateTime.Today.AddDays(-30).ToString("yyyy-MM-dd"), "row lstFicheList Fiş No : DAF", "answer Fiş Analizi");
+                Assert.Contains("== FATURA KARLILIK DURUMU (ReportPage)", screen);
+                Assert.NotEmpty(ReportTests.Rows(screen));
             }
         }
 
