@@ -129,7 +129,9 @@ namespace SoldaVel.Tests
 
                 Assert.Matches(@"share Tahsilat Makbuzu\.pdf \(\d+ bytes\)", device.Run("tap btnShareDocument"));
                 device.Run("pick SegPrinterType Mobil Yazıcı", "pick PickerBluetoothPrinterList 0", "tap btnBluetoothPrint");
-                Assert.Single(Directory.GetFiles(Path.Combine(device.Folder, "phone", "bluetooth")));
+                var receipt = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(device.Folder, "phone", "bluetooth"))));
+                Assert.Matches(@"DTH \d+ +" + DateTime.Today.ToString("dd.MM.yyyy"), receipt);
+                Assert.Matches(@"Nakit +\d\d\.\d\d\.\d{4} +150\.50\n+Çek +\d\d\.\d\d\.\d{4} +200\.00\n+TOPLAM +350\.50", receipt);
 
                 var screen = device.Run("pick SegPrinterType E-Mail", "type txtEmailAddress ali@example.com", "tap btnSendEmail");
                 Assert.Contains("toast: E-posta gönderildi: ali@example.com", screen);

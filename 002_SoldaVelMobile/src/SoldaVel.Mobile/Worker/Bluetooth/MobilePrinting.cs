@@ -14,7 +14,7 @@ using System.Text;
 namespace SoldaVel.Mobile.Worker.Bluetooth
 {
     // Dizayn satırı (TextField): ilk satır "Dizayn~Termal|Nokta~SatırGenişliği~...~[7]ÖzelSatır",
-    // diğerleri "İşlemTipi(ePrintProcessType)~Değer/AlanAdı~Kolon~Genişlik~Hizalama(L/R)".
+    // diğerleri "İşlemTipi(ePrintProcessType)~Değer/AlanAdı~Kolon~Genişlik~Hizalama(L/R)"; satır döngüsü dışındaki tahsilat satırı alanı, satırların toplamını yazar.
     public class MobilePrinting : WorkerBase
     {
         class Row { public ePrintProcessType Type; public string Value; public int Column; public int Width; public bool Right; }
@@ -180,8 +180,8 @@ namespace SoldaVel.Mobile.Worker.Bluetooth
                     case ePrintProcessType.DocumentTotalWithText: Put(Field(_Header, "GenelToplamYazi"), r); break;
                     case ePrintProcessType.FicheDetail:
                     case ePrintProcessType.CollectionHeader: Put(Field(_Header, r.Value), r); break;
-                    case ePrintProcessType.LineDetail:
-                    case ePrintProcessType.CollectionLines: Put(Field(Line, r.Value), r); break;
+                    case ePrintProcessType.LineDetail: Put(Field(Line, r.Value), r); break;
+                    case ePrintProcessType.CollectionLines: Put(Line == null ? sData.convertStringFromDouble("N2", _ItemLinesTotal()) : Field(Line, r.Value), r); break;
                     case ePrintProcessType.VatDetail: Put(Field(Vat, r.Value), r); break;
                     case ePrintProcessType.GeneralDiscounts: Put(Field(Discount, r.Value), r); break;
                     case ePrintProcessType.LineIterationStarted:

@@ -218,7 +218,7 @@ namespace SoldaVel.Mobile.Views.Collection
                     {
                         var Line = Lines[i];
                         eCollectionLine NewLine = new eCollectionLine();
-                        NewLine.Aciklama = Line.EXPLAIN;
+                        NewLine.Aciklama = (Line.PROCESSTYPENAME + " " + Line.EXPLAIN).Trim();
                         NewLine.BankaAd = Line.BANK_CODE;
                         NewLine.BankaSube = Line.BANK_BRANCH_CODE;
                         NewLine.CekNo = Line.CHECK_BOND_NUMBER;
