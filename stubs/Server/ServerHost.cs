@@ -64,6 +64,7 @@ namespace SoldaVel.Server
             SendEmailApi.Map(t);
             GpsApi.Map(t);
             VisitApi.Map(t);
+            EInvoiceApi.Map(t);
             return t;
         }
 

@@ -83,6 +83,7 @@ namespace SoldaVel.Server
             typeof(StockLineRow),
             typeof(CustomerCodeMap),
             typeof(PictureDeviceRef),
+            typeof(EDocumentUserRow),
         };
 
         readonly SQLiteConnection db;

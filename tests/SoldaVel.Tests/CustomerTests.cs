@@ -171,6 +171,10 @@ namespace SoldaVel.Tests
                 var address = device.Store.All<eCustomerAddress>().Single(a => a.CLIENTCODE == "120.01.009");
                 Assert.Equal(("İSTANBUL", "FATİH", "02165554433", "41.0082"), (address.CITY, address.TOWN, address.TELNRS1, address.LATITUTE));
                 Assert.Contains(device.Store.All<eCustomerAuthorized>(), a => a.CUSTOMERCODE == "120.01.009" && a.NAME == "Ali" && a.SURNAME == "Deniz");
+
+                screen = device.Run("tap btnNewCustomer", "type txtCustomerTaxNumber 5510078243", "tap E-FATURA SORGULA");
+                Assert.Contains("entry txtCustomerName: KUZEY TOPTAN PAZARLAMA A.Ş.", screen);
+                Assert.Contains("switch rbEinvoiceUser: on", screen);
             }
         }
 
