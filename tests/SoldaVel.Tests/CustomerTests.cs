@@ -13,7 +13,7 @@ namespace SoldaVel.Tests
             "type txtCustomerTaxNumber 1234567890", "tap imgUpdateGps", "type txtCustomerTel1 0216 555 44 33", "type txtCustomerAuthorizedName Ali",
             "type txtCustomerAuthorizedSurname Deniz", "tap imgSaveCustomer" };
 
-        static string Detail(Device device, string customer) => device.Run("tap CARİ HESAP", "row lstCustomerCard " + customer, "answer Detaylı Bilgi");
+        static string Detail(Device device, string customer) => device.Run("tap CARİ HESAP", "type txtSearchBar " + customer, "tap btnSearch", "row lstCustomerCard " + customer, "answer Detaylı Bilgi");
 
         [Fact]
         public void Customer_list_shows_the_customers_and_narrows_on_a_search()

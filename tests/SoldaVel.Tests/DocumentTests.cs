@@ -147,7 +147,7 @@ namespace SoldaVel.Tests
             using (var device = new Device())
             {
                 device.StartSession("ahmet");
-                device.Run("tap FATURA", "tap SATIŞ FATURASI", "row lstCustomerCard 120.01.001", "tap Ürün Ara", "type txtSearchByCode ST001", "tap btnSearchByCode");
+                device.Run("tap FATURA", "tap SATIŞ FATURASI", "type txtSearchBar 120.01.001", "tap btnSearch", "row lstCustomerCard 120.01.001", "tap Ürün Ara", "type txtSearchByCode ST001", "tap btnSearchByCode");
                 var last = device.Run("row lstStockCard ST001");
                 Assert.Contains("popup CustomerLastPrice", last);
                 Assert.Contains("Yıldız Market Ltd. Şti. | Tarih : ", last);

@@ -22,7 +22,6 @@ namespace SoldaVel.Tests
                     db.Insert(new RoutePlan { UserCode = "ahmet", Days = "*", OrderNumber = 1, CustomerCode = "120.01.002" });
                     db.Insert(new RoutePlan { UserCode = "ahmet", Days = "*", OrderNumber = 2, CustomerCode = "120.01.005" });
                 });
-                device.Phone.Invoke(() => { SoldaVel.Mobile.Helper.sData.ActiveUser.AuthorizationDetail.RootTracking = true; });
                 device.Download("Rota");
 
                 var screen = device.Run("tap ZİYARET", "tap MEVCUT CARİ / HESAP");
@@ -121,7 +120,7 @@ namespace SoldaVel.Tests
             {
                 device.StartSession("ahmet");
                 device.Store.Use(db => db.Insert(new VisitRow { StartDate = Today, StartTime = "09:00", CompanyID = 1, SalesmanCode = "S000", SalesmanName = "Demo", CustomerName = "BAŞKA MÜŞTERİ", Status = 2 }));
-                var screen = device.Run("tap CARİ HESAP", "row lstCustomerCard Yıldız", "answer Detaylı Bilgi", "tap İşlemler", "tap ZİYARET");
+                var screen = device.Run("tap CARİ HESAP", "type txtSearchBar Yıldız", "tap btnSearch", "row lstCustomerCard Yıldız", "answer Detaylı Bilgi", "tap İşlemler", "tap ZİYARET");
                 Assert.Contains("entry txtCustomerName: YILDIZ MARKET LTD. ŞTİ. (disabled)", screen);
                 screen = device.Run("tap btnSaveVisit", "answer Kaydet");
                 Assert.Contains("toast: Ziyaret transfer işlemi başarıyla tamamlandı.", screen);
