@@ -83,13 +83,15 @@ namespace SoldaVel.Server
         FicheRow Header(eCustomerCardDefination c, int source, int pos, DateTime day)
         {
             var u = User(c);
+            string man = pos == 1 ? u.SalesmanCode : u.PurchasemanCode;
             var wh = warehouses.FirstOrDefault(w => w.NR == u.WarehouseNr) ?? new eWareHouse { NAME = "" };
             var a = addresses.Where(x => x.CLIENTCODE == c.CODE).OrderBy(x => x.ADDRESSNO).FirstOrDefault() ?? new eCustomerAddress();
             return Ledger.Clean(new FicheRow
             {
                 GUID = Guid(), STATUS = 3, SOURCE = source, DOCUMENTTYPE = DocumentType(source, pos), PURCHASEORSALES = pos, DATE = day.ToString("yyyy-MM-dd"), DELIVERYDATE = day.AddDays(2).ToString("yyyy-MM-dd"),
                 TIME = $"{rnd.Next(8, 18):00}:{rnd.Next(0, 60):00}", BRANCH_NR = u.BranchNr, FIRM_NR = company.CompanyNumber, WAREHOUSE_NO = wh.NR, WAREHOUSE_NAME = wh.NAME,
-                SALESMAN_CODE = pos == 1 ? u.SalesmanCode : u.PurchasemanCode, CUSTOMERCODE = c.CODE, CUSTOMERNAME = c.DEFINITION_, ADDRESSNO = a.ADDRESSNO, ADDRESS1 = a.ADDR1, ADDRESS2 = a.ADDR2,
+                SALESMAN_CODE = man, SALESMAN_NAME = db.ExecuteScalar<string>("SELECT DEFINITION_ FROM " + (pos == 1 ? "eSalesman" : "ePurchaseman") + " WHERE CODE = ?", man),
+                CUSTOMERCODE = c.CODE, CUSTOMERNAME = c.DEFINITION_, ADDRESSNO = a.ADDRESSNO, ADDRESS1 = a.ADDR1, ADDRESS2 = a.ADDR2,
                 COUNTRY = a.COUNTRY, CITY = a.CITY, TOWN = a.TOWN, TAXOFFICE = c.TAXOFFICE, TAXNUMBER = c.TAXNR, PAYMENT_NO = c.PAYMENTNO, EMAIL = c.EMAIL, VAT_RATE = settings.GeneralVat,
                 DOCUMENT_SERIAL = Ledger.Serial(u, Ledger.Module(source, pos)), ROOT_USERCODE = u.UserCode, ORDER_STATUS = 1, DOCUMENT_CURRENCY_NO = settings.MainCurrencyNo, DOCUMENT_CURRENCY_CURR = 1,
                 DOCUMENT_CURRENCY_CODE = "TL", MAIN_CURRENCY_NO = settings.MainCurrencyNo, ALT_CURRENCY_NO = settings.AlternativeCurrencyNo, ALT_CURRENCY_CURR = Ledger.Rate(db, settings.AlternativeCurrencyNo),

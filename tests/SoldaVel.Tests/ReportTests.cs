@@ -103,6 +103,7 @@ namespace SoldaVel.Tests
                 var screen = device.Run("tap RAPORLAR", "tap FATURA RAPORLARI", "tap ALIŞ FATURALARI", "tap Bu Yıl", "tap Göster");
                 Assert.Contains("== Fatura Listesi (ReportPage)", screen);
                 Assert.All(Rows(screen), r => Assert.StartsWith("320.", Cell(r, 1)));
+                Assert.All(Rows(screen), r => Assert.Contains("| Demo Satınalma |", r));
                 Assert.Contains("list lstItemList", device.Run("row reportGrid 0"));
 
                 screen = device.Run("tap Kapat", "back", "back", "back", "tap RAPORLAR", "tap SİPARİŞ RAPORLARI", "tap BEKLEYEN SİPARİŞLER ( SATIŞLAR )", "tap Göster");
