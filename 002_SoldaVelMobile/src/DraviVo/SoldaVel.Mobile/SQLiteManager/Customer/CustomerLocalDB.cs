@@ -235,12 +235,15 @@ namespace SoldaVel.Mobile.SQLiteManager.Customer
 
         Task<IList<eCustomerCardDefination>> customerCardListWithRoot()
         {
-            using (var rota = new RotaLocalDB())
             {
                 return Task.Run(() =>
                 {
                     IList<eCustomerCardDefination> unitCardnames = null;
-                    List<eRoot> rootList = rota.GetRootList(DateTime.Now.Date);
+                    List<eRoot> rootList;
+                    using (var rota = new RotaLocalDB())
+                    {
+                        rootList = rota.GetRootList(DateTime.Now.Date);
+                    }
                     if (rootList == null || rootList.Count == 0)
                     {
                         return unitCardnames;
