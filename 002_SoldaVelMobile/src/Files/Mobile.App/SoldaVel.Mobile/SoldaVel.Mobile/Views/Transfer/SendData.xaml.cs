@@ -364,8 +364,13 @@ namespace SoldaVel.Mobile.Views.Transfer
                             }
                             catch (Exception ex)
                             {
+                                isCompleted = true;
                                 sData.ShortMessage("Fiş(ler) transfer edilemedi.");
                             }
+                        }
+                        else
+                        {
+                            isCompleted = true;
                         }
                     }
                 }
@@ -447,8 +452,13 @@ namespace SoldaVel.Mobile.Views.Transfer
                             }
                             catch (Exception ex)
                             {
+                                isCompleted = true;
                                 sData.ShortMessage("Fiş(ler) transfer edilemedi.");
                             }
+                        }
+                        else
+                        {
+                            isCompleted = true;
                         }
                     }
                 }
@@ -535,6 +545,7 @@ namespace SoldaVel.Mobile.Views.Transfer
                             }
                             catch (Exception ex)
                             {
+                                isCompleted = true;
                                 sData.ShortMessage("Fiş(ler) transfer edilemedi.");
                             }
                         }
@@ -626,8 +637,13 @@ namespace SoldaVel.Mobile.Views.Transfer
                             }
                             catch (Exception ex)
                             {
+                                isCompleted = true;
                                 sData.ShortMessage("Tahsilat fişleri transfer edilemedi.");
                             }
+                        }
+                        else
+                        {
+                            isCompleted = true;
                         }
                     }
                 }
@@ -706,8 +722,13 @@ namespace SoldaVel.Mobile.Views.Transfer
                             }
                             catch (Exception ex)
                             {
+                                isCompleted = true;
                                 sData.ShortMessage("Ziyaret fişleri transfer edilemedi.");
                             }
+                        }
+                        else
+                        {
+                            isCompleted = true;
                         }
                     }
                 }
