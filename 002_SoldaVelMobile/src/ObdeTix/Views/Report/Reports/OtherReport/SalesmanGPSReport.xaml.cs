@@ -80,10 +80,11 @@ namespace SoldaVel.Mobile.Views.Report.Reports.OtherReport
                         customerPin.MarkerClicked += customerPin_Clicked;
                     }
                 }
-                map.MoveToRegion(MapSpan.FromCenterAndRadius(
-                    new Position(Convert.ToDouble(_GpsList[0].Latitude, sData.numberFormat), Convert.ToDouble(_GpsList[0].Longtitude, sData.numberFormat)),
-                    Distance.FromMeters(10000)
-                    ));
+                if (map.Pins.Count > 0)
+                    map.MoveToRegion(MapSpan.FromCenterAndRadius(
+                        map.Pins[0].Position,
+                        Distance.FromMeters(10000)
+                        ));
 
                 this.Content = map;
             }
