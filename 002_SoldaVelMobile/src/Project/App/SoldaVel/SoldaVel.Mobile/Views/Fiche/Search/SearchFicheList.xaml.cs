@@ -31,7 +31,7 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
 
         public SearchFicheList(Model.lorlarixProcess.Fiche.eTempFicheParameters Parameters, int PageSource)
         {
-            _Auth = sData.ActiveUser.AuthorizationDetail;
+            _Auth = sData.ActiveUser?.AuthorizationDetail;
             _Parameters = Parameters;
             _PageSource = PageSource;
             InitializeComponent();
