@@ -1042,7 +1042,7 @@ namespace SoldaVel.Mobile.SQLiteManager.Fiche
                     fiche.VAT_TOTAL = vatTotal;
                     fiche.DOCUMENT_CURRENCY_TOTAL = altTotal;
 
-                    if (allDiscTotal > 0)
+                    if (allDiscTotal > 0 || GenDiscList != null)
                     {
                         List<eDiscount> ActiveDiscList = GetAllDiscount(fiche.ID);
                         if (ActiveDiscList != null && ActiveDiscList.Count > 0)
