@@ -190,7 +190,7 @@ namespace SoldaVel.Mobile.SQLiteManager.Currency
                             catch (Exception ex)
                             {
 
-                                continue;
+                                throw;
                             }
 
                         }
@@ -204,7 +204,7 @@ namespace SoldaVel.Mobile.SQLiteManager.Currency
                         }
                         catch (Exception ex)
                         {
-
+                            throw;
                         }
                     }
 
