@@ -219,7 +219,7 @@ namespace SoldaVel.Mobile.Views.Report
             _Parameters.Date1 = sData.DateTimeFromScreen(dtDate1.Date.Date.ToString(sData.DateStringFormatForScreen()));
             _Parameters.Date2 = sData.DateTimeFromScreen(dtDate2.Date.Date.ToString(sData.DateStringFormatForScreen()));
             _Parameters.SalesmanCode = txtSalesmanCode.Text;
-            _Parameters.BranchCode = sData.ActiveUser.UserDetail.Branch.NAME;
+            _Parameters.BranchCode = PickerBranch.SelectedItem == null ? sData.ActiveUser.UserDetail.Branch.NAME : PickerBranch.SelectedItem.ToString();
             var wareHouseName = PickerWarehouse.SelectedItem == null ? "" : PickerWarehouse.SelectedItem.ToString();
             _Parameters.WarehouseCode = wareHouseName;
             switch (_Parameters.ReportName)
@@ -260,7 +260,7 @@ namespace SoldaVel.Mobile.Views.Report
             _Parameters.Date1 = sData.DateTimeFromScreen(dtDate1.Date.Date.ToString(sData.DateStringFormatForScreen()));
             _Parameters.Date2 = sData.DateTimeFromScreen(dtDate2.Date.Date.ToString(sData.DateStringFormatForScreen()));
             _Parameters.SalesmanCode = txtSalesmanCode.Text;
-            _Parameters.BranchCode = sData.ActiveUser.UserDetail.Branch.NAME;
+            _Parameters.BranchCode = PickerBranch.SelectedItem == null ? sData.ActiveUser.UserDetail.Branch.NAME : PickerBranch.SelectedItem.ToString();
             var wareHouseName = PickerWarehouse.SelectedItem == null ? "" : PickerWarehouse.SelectedItem.ToString();
             _Parameters.WarehouseCode = wareHouseName;
             await Navigation.PushPopupAsync(new SendReportEmail(_Parameters));
