@@ -59,6 +59,10 @@ namespace SoldaVel.Mobile.Views.Fiche
 
                                     _Fiche.DOCUMENT_CURRENCY_NO = bankCurrency.CURNUMBER;
                                     _Fiche.DOCUMENT_CURRENCY_CURR = curRate;
+                                    _Fiche.DOCUMENT_CURRENCY_CODE = bankCurrency.CURCODE;
+
+                                    tempRecordForTotal();
+                                    showTotals(_Fiche);
                                 }
                             }
                         }
@@ -81,6 +85,10 @@ namespace SoldaVel.Mobile.Views.Fiche
 
                                     _Fiche.DOCUMENT_CURRENCY_NO = cashCurrency.CURNUMBER;
                                     _Fiche.DOCUMENT_CURRENCY_CURR = curRate;
+                                    _Fiche.DOCUMENT_CURRENCY_CODE = cashCurrency.CURCODE;
+
+                                    tempRecordForTotal();
+                                    showTotals(_Fiche);
                                 }
                             }
                         }
