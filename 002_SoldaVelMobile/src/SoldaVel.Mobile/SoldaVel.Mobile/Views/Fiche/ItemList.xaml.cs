@@ -114,7 +114,7 @@ namespace SoldaVel.Mobile.Views.Fiche
 
                 IList<eTempItemLine> filteredList = this.list;
 
-                if (!string.IsNullOrEmpty(SearchText))
+                if (!string.IsNullOrEmpty(SearchText) && filteredList != null)
                 {
                     filteredList = filteredList.Where(c => c.STOCK_NAME.ToLower().Contains(SearchText.ToLower()) ||
                                                            c.STOCK_CODE.ToLower().Contains(SearchText.ToLower()) ||
