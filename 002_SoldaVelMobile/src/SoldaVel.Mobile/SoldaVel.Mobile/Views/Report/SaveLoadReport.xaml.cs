@@ -73,6 +73,12 @@ namespace SoldaVel.Mobile.Views.Report
 				return;
 			}
 
+			if (pickerCompany.SelectedItem == null)
+			{
+				sData.ShortMessage("İşlem başarısız.");
+				return;
+			}
+
 			var ActCompany = pickerCompany.SelectedItem.ToString();
 
 			IFolder activeCompanyFolder = await FileSystem.Current.LocalStorage.CreateFolderAsync(ActCompany, CreationCollisionOption.OpenIfExists);
