@@ -320,6 +320,7 @@ namespace SoldaVel.Mobile.Views.Camera
             try
             {
                 this.barcodeScanner.IsEnabled = true;
+                _isScannerReady = true;
                 if (ExistFlash)
                 {
                     this.barcodeScanner.Torch = false;
