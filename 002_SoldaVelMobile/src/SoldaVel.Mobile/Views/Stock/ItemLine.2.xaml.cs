@@ -378,7 +378,7 @@ namespace SoldaVel.Mobile.Views.Stock
                 {
                     Amount2 = (_TempLine.UNIT2MULTIPLE * Amount1);
                 }
-                txtLineAmount2.Text = sData.convertStringFromDouble(sData.UnitDecimal(), Amount2);
+                txtLineAmount2.Text = sData.convertStringFromDouble(_decimal, Amount2);
             }
         }
         private void LineDisc_Unfocused(object sender, FocusEventArgs e)
