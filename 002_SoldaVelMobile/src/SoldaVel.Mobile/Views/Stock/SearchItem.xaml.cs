@@ -720,6 +720,7 @@ namespace SoldaVel.Mobile.Views.Stock
 
                         for (var i = 0; i < doubleQuicklyAmountCamera; i++)
                         {
+                            itemQuicklyList = new ItemList();
                             itemQuicklyList.ItemCode = retItemList[0].ItemCode;
                             itemQuicklyList.ItemDescription = retItemList[0].ItemDescription;
                             itemQuicklyList.StockGroupCode = retItemList[0].StockGroupCode;
@@ -757,6 +758,10 @@ namespace SoldaVel.Mobile.Views.Stock
 
                             itemDefault.ItemValue_List = retItemList;
                             itemDefaultWithBarcode.ItemValue_List = retItemList;
+                        }
+                        if (retItemList.Count > 1)
+                        {
+                            retItemList.RemoveAt(0);
                         }
                     }
                 }
@@ -886,6 +891,7 @@ namespace SoldaVel.Mobile.Views.Stock
                 SearchItemInternal();
             });
 
+            IsVisibleLoading(false);
             Task.Delay(1000);
         }
         #endregion
