@@ -185,9 +185,9 @@ namespace SoldaVel.Mobile.Views.Transfer
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    sData.LongMessage(ex.Message);
                 }
             }
         }    
