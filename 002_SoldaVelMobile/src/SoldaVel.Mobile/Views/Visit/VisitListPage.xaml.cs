@@ -87,6 +87,7 @@ namespace SoldaVel.Mobile.Views.Visit
                         case "Konumu Gör":
                             if (await Helper.CheckPermission.Check<Xamarin.Essentials.Permissions.LocationAlways>(new Xamarin.Essentials.Permissions.LocationAlways()) != Xamarin.Essentials.PermissionStatus.Granted)
                             {
+                                sData.hideIndicator(this.indicator);
                                 lstVisitList.SelectedItem = null;
                                 return;
                             }
