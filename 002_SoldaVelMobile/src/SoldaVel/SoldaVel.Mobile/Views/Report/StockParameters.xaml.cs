@@ -397,6 +397,7 @@ namespace SoldaVel.Mobile.Views.Report
             eWareHouse Warehouse = _WarehouseList == null ? null : _WarehouseList.FirstOrDefault(x => x.NAME == PickerWarehouseText);
             if (Warehouse != null)
             {
+                _Parameters.WarehouseNR = Warehouse.NR;
                 _Parameters.WarehouseCode = Warehouse.NAME;
             }
 
