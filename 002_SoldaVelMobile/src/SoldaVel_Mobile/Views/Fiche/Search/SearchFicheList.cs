@@ -316,6 +316,20 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                                                     await Navigation.PushAsync(new pageFiche(Header), true);
                                                 }
                                             }
+                                            else
+                                            {
+                                                sData.ShortMessage(createOperationResult.Message);
+                                                await Task.Delay(50);
+                                                sData.hideIndicator(indicator);
+                                                lstFicheList.SelectedItem = null;
+                                            }
+                                        }
+                                        else
+                                        {
+                                            sData.ShortMessage("Fiş bilgileri alınamadı.");
+                                            await Task.Delay(50);
+                                            sData.hideIndicator(indicator);
+                                            lstFicheList.SelectedItem = null;
                                         }
                                     }
                                 }
@@ -349,6 +363,20 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                                             await Navigation.PushAsync(new pageFiche(Header), true);
                                         }
                                     }
+                                    else
+                                    {
+                                        sData.ShortMessage(tmpOperationResult.Message);
+                                        await Task.Delay(50);
+                                        sData.hideIndicator(indicator);
+                                        lstFicheList.SelectedItem = null;
+                                    }
+                                }
+                                else
+                                {
+                                    sData.ShortMessage("Fiş bilgileri alınamadı.");
+                                    await Task.Delay(50);
+                                    sData.hideIndicator(indicator);
+                                    lstFicheList.SelectedItem = null;
                                 }
                             }
                         }
@@ -419,6 +447,20 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                                                     await Navigation.PushAsync(new pageFiche(Header), true);
                                                 }
                                             }
+                                            else
+                                            {
+                                                sData.ShortMessage(createOperationResult.Message);
+                                                await Task.Delay(50);
+                                                sData.hideIndicator(indicator);
+                                                lstFicheList.SelectedItem = null;
+                                            }
+                                        }
+                                        else
+                                        {
+                                            sData.ShortMessage("Fiş bilgileri alınamadı.");
+                                            await Task.Delay(50);
+                                            sData.hideIndicator(indicator);
+                                            lstFicheList.SelectedItem = null;
                                         }
                                     }
                                 }
@@ -452,6 +494,20 @@ namespace SoldaVel.Mobile.Views.Fiche.Search
                                             await Navigation.PushAsync(new pageFiche(Header), true);
                                         }
                                     }
+                                    else
+                                    {
+                                        sData.ShortMessage(tmpOperationResult.Message);
+                                        await Task.Delay(50);
+                                        sData.hideIndicator(indicator);
+                                        lstFicheList.SelectedItem = null;
+                                    }
+                                }
+                                else
+                                {
+                                    sData.ShortMessage("Fiş bilgileri alınamadı.");
+                                    await Task.Delay(50);
+                                    sData.hideIndicator(indicator);
+                                    lstFicheList.SelectedItem = null;
                                 }
                             }
                         }
