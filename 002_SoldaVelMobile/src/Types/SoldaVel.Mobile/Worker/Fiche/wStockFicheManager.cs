@@ -435,7 +435,7 @@ namespace SoldaVel.Mobile.Worker.Fiche
                                     prepResult.Message);
                             }
                         }
-                        tempLine.AMOUNT = DefaultAmount;
+                        tempLine.AMOUNT = isUpdate ? tempLine.AMOUNT + DefaultAmount : DefaultAmount;
 
                         return await PrepareTempLineForSave(tempLine, isUpdate);
                     }

@@ -1020,7 +1020,7 @@ namespace SoldaVel.Mobile.Worker.Fiche
                                 return new eOperationResult<eTempItemLine>(eOperationResultType.Failed, tmpResult.Message);
                             }
                         }
-                        currentLine.AMOUNT = DefaultAmount;
+                        currentLine.AMOUNT = isUpdate ? currentLine.AMOUNT + DefaultAmount : DefaultAmount;
                         var response = await PrepareTempLineForSave(currentLine, isUpdate, 0);
                         return response;
                     }
