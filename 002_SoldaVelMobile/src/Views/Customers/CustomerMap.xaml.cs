@@ -32,7 +32,7 @@ namespace SoldaVel.Mobile.Views.Customers
 			indicator.IsVisible = true;			
 			try
             {                    
-                CreateMap();
+                await CreateMap();
             } catch (Exception)
             {
 				sData.ShortMessage("Konum Bulunamadı");
@@ -40,7 +40,7 @@ namespace SoldaVel.Mobile.Views.Customers
 			indicator.IsBusy = false;
 			indicator.IsVisible = false;
 		}
-		private async void CreateMap()
+		private async System.Threading.Tasks.Task CreateMap()
 		{
 			var address = "";
 			geoCoder = new Geocoder();
