@@ -285,7 +285,7 @@ namespace SoldaVel.Mobile.Views.Fiche
                 PickerRespCenter.IsEnabled = true;
                 if (string.IsNullOrWhiteSpace(PickerCashBank.SelectedItem == null ? "" : PickerCashBank.SelectedItem.ToString()))
                 {
-                    PickerCurrencyCode.IsEnabled = true;
+                    PickerCurrencyCode.IsEnabled = _Auth.ChangeFicheCurrency;
                 }
                 else
                 {
