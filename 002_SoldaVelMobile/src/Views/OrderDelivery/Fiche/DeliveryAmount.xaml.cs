@@ -197,6 +197,10 @@ namespace SoldaVel.Mobile.Views.OrderDelivery.Fiche
                             }
                             txtDeliveryAmount2.Text = sData.convertStringFromDouble(sData.UnitDecimal(), multiple);
                         }
+                        else
+                        {
+                            txtDeliveryAmount2.Text = sData.convertStringFromDouble(sData.UnitDecimal(), 0);
+                        }
                         lblItemCode.Text = _TempLine.STOCK_CODE;
                         lblItemName.Text = _TempLine.STOCK_NAME;
                         lblItemAmount.Text = sData.convertStringFromDouble(sData.UnitDecimal(),_TempLine.AMOUNT);
@@ -212,6 +216,7 @@ namespace SoldaVel.Mobile.Views.OrderDelivery.Fiche
                                 stackSearchItem.IsVisible = false;
                                 return;
                             }
+                            txtDeliveryAmount.Text = sData.convertStringFromDouble(sData.UnitDecimal(), _TempLine.SHIPPED_AMOUNT);
                             btnStepperPlus_Clicked(null, null);
                             btnSave_Clicked(null, null);
                             return;
