@@ -338,7 +338,7 @@ namespace SoldaVel.Mobile.Views.Stock.StockFiche
                 _Fiche.SPECODE1 = txtSpecode1.Text.Length > 10 ? txtSpecode1.Text.Substring(0, 10) : txtSpecode1.Text;
                 _Fiche.EXPL1 = txtExp1.Text.Length > 50 ? txtExp1.Text.Substring(0, 50) : txtExp1.Text;
                 _Fiche.EXPL2 = txtExp2.Text.Length > 50 ? txtExp2.Text.Substring(0, 50) : txtExp2.Text;
-                _Fiche.DOCUMENT_NUMBER = String.IsNullOrWhiteSpace(txtDocumentNumber.Text) ? 0 : Convert.ToInt32(txtDocumentNumber.Text);
+                _Fiche.DOCUMENT_NUMBER = String.IsNullOrWhiteSpace(txtDocumentNumber.Text) ? 0 : (int.TryParse(txtDocumentNumber.Text, out int docNumber) ? docNumber : _Fiche.DOCUMENT_NUMBER);
                 _Fiche.TIME = lblFicheTime.Text;
                 eBranch mainBranchValue = null;
                 eWareHouse mainWarehouseValue = null;
