@@ -92,7 +92,7 @@ namespace SoldaVel.Mobile.Helper.ShareDialog
                 }
             }
             sData.hideIndicator(indicator);
-            return true;
+            return false;
         }
 
         public async Task<bool> DownloadFileForFiche(SfBusyIndicator indicator, eFichePrint Fiche, string Folder)
@@ -152,7 +152,7 @@ namespace SoldaVel.Mobile.Helper.ShareDialog
                 }
             }
             sData.hideIndicator(indicator);
-            return true;
+            return false;
         }
 
         
@@ -213,7 +213,7 @@ namespace SoldaVel.Mobile.Helper.ShareDialog
                 }
             }
             sData.hideIndicator(indicator);
-            return true;
+            return false;
         }
 
         public async Task ShareFile(string title, string filePath)
