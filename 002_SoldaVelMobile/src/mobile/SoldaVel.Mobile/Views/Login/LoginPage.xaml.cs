@@ -126,8 +126,8 @@ namespace SoldaVel.Mobile.Views.Login
                 eProgramInfo programInfo = new eProgramInfo();
                 UserSP sp = new UserSP
                 {
-                    UserName = txtUserName.Text.Trim(),
-                    Password = txtUserPassword.Text.Trim(),
+                    UserName = (txtUserName.Text ?? string.Empty).Trim(),
+                    Password = (txtUserPassword.Text ?? string.Empty).Trim(),
                     DeviceCode = deviceCode,
                     VersionNumber = programInfo.VersionNumber,
                     IsFromLoginScreen = true
