@@ -264,7 +264,7 @@ namespace SoldaVel.Mobile.Views.OrderDelivery.Fiche
             if (e.SelectedItem is Model.lorlarixProcess.ItemLine.eTempItemLine line)
             {
                 var action = await DisplayActionSheet("Seçim.", "Vazgeç", null, new string[] { "Ürünü Teslim Et" });
-                if (action != "Vazgeç")
+                if (action != null && action != "Vazgeç")
                 {
                     _TempLine = line;
                     SetElementValue();

@@ -157,7 +157,7 @@ namespace SoldaVel.Mobile.Views.Stock.StockFiche.Search
 			if (lstFicheList.SelectedItem != null)
 			{
 				string action = await DisplayActionSheet("Seçim", "Vazgeç", null, "İncele", "Sil");
-				if (action != "Vazgeç")
+				if (action != null && action != "Vazgeç")
 				{
 					sData.showIndicator(indicator);
 
