@@ -104,15 +104,15 @@ namespace SoldaVel.Mobile.Views.Login
 
                     if (delete >= 0)
                     {
-                        _datas.LocalAdress = txtLanAddress.Text.Replace(" ", "").Trim();
-                        _datas.Wan1Adress = txtWan1Address.Text.Replace(" ", "").Trim();
-                        _datas.Wan2Adress = txtWan2Address.Text.Replace(" ", "").Trim();
-                        _datas.Wan3Adress = txtWan3Address.Text.Replace(" ", "").Trim();
+                        _datas.LocalAdress = (txtLanAddress.Text ?? "").Replace(" ", "").Trim();
+                        _datas.Wan1Adress = (txtWan1Address.Text ?? "").Replace(" ", "").Trim();
+                        _datas.Wan2Adress = (txtWan2Address.Text ?? "").Replace(" ", "").Trim();
+                        _datas.Wan3Adress = (txtWan3Address.Text ?? "").Replace(" ", "").Trim();
 
-                        _datas.PrinterLocalAdress = txtPrinterLanAddress.Text.Replace(" ", "").Trim();
-                        _datas.PrinterWan1Adress = txtPrinterWan1Address.Text.Replace(" ", "").Trim();
-                        _datas.PrinterWan2Adress = txtPrinterWan2Address.Text.Replace(" ", "").Trim();
-                        _datas.PrinterWan3Adress = txtPrinterWan3Address.Text.Replace(" ", "").Trim();
+                        _datas.PrinterLocalAdress = (txtPrinterLanAddress.Text ?? "").Replace(" ", "").Trim();
+                        _datas.PrinterWan1Adress = (txtPrinterWan1Address.Text ?? "").Replace(" ", "").Trim();
+                        _datas.PrinterWan2Adress = (txtPrinterWan2Address.Text ?? "").Replace(" ", "").Trim();
+                        _datas.PrinterWan3Adress = (txtPrinterWan3Address.Text ?? "").Replace(" ", "").Trim();
 
                         switch (SegServiceAddressControl.SelectedIndex)
                         {
@@ -145,6 +145,7 @@ namespace SoldaVel.Mobile.Views.Login
                 }
                 catch (Exception)
                 {
+                    await DisplayAlert("Hata !", "Kayıt Başarısız", "Tamam");
                 }
             }
         }
