@@ -316,7 +316,7 @@ namespace SoldaVel.Mobile.Views.Report
 
         void imgSendEmail_Tapped(object sender, System.EventArgs e)
         {
-            Navigation.PushAsync(new ReportMailSender(GetParameters()));
+            Navigation.PushAsync(new ReportMailSender(GetParameters(PickerWarehouse.SelectedIndex == 0)));
         }
 
         private List<ReportParameter> GetParameters(bool isSelect = false)
@@ -327,7 +327,7 @@ namespace SoldaVel.Mobile.Views.Report
             List<ReportParameter> reportParameters = new List<ReportParameter>();
 
             if (!string.IsNullOrEmpty(txtSalesmanCode.Text))
-                reportParameters.Add(new ReportParameter { Name = txtSalesmanCode.Placeholder, Values = new List<object> { txtSalesmanCode.Text } });
+                reportParameters.Add(new ReportParameter { Name = "PLASİYER KODU", Values = new List<object> { txtSalesmanCode.Text } });
 
             if (isSelect)
                 reportParameters.Add(new ReportParameter { Name = PickerWarehouse.Title, Values = new List<object> { "" } });
