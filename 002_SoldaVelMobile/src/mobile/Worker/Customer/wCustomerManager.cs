@@ -351,6 +351,11 @@ namespace SoldaVel.Mobile.Worker.Customer
                                                 resultCustCode = Result.Split('~')[0];
                                                 resultPointSerial = Convert.ToInt32(Result.Split('~')[1]);
                                             }
+                                            else
+                                            {
+                                                opResult = new eOperationResult<string>(eOperationResultType.Failed, "Save CustomerCard", "Offline cari kartların sisteme kaydı sırasında hata oluştu.");
+                                                break;
+                                            }
 
                                             eTempFicheParameters p = new eTempFicheParameters { CustomerCode = CustomerCard.CardDefination.CODE };
 
