@@ -58,7 +58,7 @@ namespace SoldaVel.Mobile.Views.Collection
 
             if (_ProcessType == "Nakit" || _ProcessType == "Çek" || _ProcessType == "Senet")
             {
-                var Items = _cashList;
+                var Items = _cashList?.Where(x => x.TYPE_ == (_ProcessType == "Nakit" ? 0 : _ProcessType == "Çek" ? 1 : 3)).ToList();
 
                 if (!string.IsNullOrWhiteSpace(SearchText))
                     Items = Items.Where(c => c.CODE.ToLower().Contains(SearchText.ToLower())
