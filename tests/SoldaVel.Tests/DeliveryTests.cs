@@ -107,5 +107,18 @@ namespace SoldaVel.Tests
                 Assert.Equal(0, device.Store.Use(db => db.Table<FicheLineRow>().Where(l => l.FICHE_ID == order.ID).ToList()).Sum(l => l.SHIPPED_AMOUNT));
             }
         }
+
+        [Fact]
+        public void A_serial_scan_delivers_one_unit()
+        {
+            using (var device = new Device())
+            {
+                device.StartSession();
+                var (order, lines, barcode) = OpenOrder(device);
+                Pick(device, order);
+                Assert.Contains("toast: Ürün teslimatı tamamlandı.", device.Run("tap Ürün Ara", "toggle chkSerialBarcode", "tap imgCamera", "scan " + barcode));
+                Assert.Contains("Kod : " + lines[0].STOCK_CODE + " | Adı : " + lines[0].STOCK_NAME + " | Açıklama : | Miktar : " + N(lines[0].AMOUNT) + " | Teslim : 1 |", device.Run("tap Ürünler"));
+            }
+        }
     }
 }

@@ -157,5 +157,34 @@ namespace SoldaVel.Tests
                 Assert.Contains("Ürün miktarı girilmemiş.", device.Run("tap stackSaveTempLine"));
             }
         }
+
+        [Fact]
+        public void Serial_barcode_reading_adds_each_scan_to_the_line()
+        {
+            using (var device = new Device())
+            {
+                device.StartSession("demo");
+                device.Run("tap FATURA", "tap SATIŞ FATURASI", "row lstCustomerCard 120.01.002", "tap Ürün Ara", "tap Barkod", "toggle chkSerialBarcode");
+                device.Run("type txtSearchByBarcode 8691234500026", "tap btnSearchByBarcode", "type txtSearchByBarcode 8691234500026", "tap btnSearchByBarcode");
+                Assert.Contains("ST002 | Doğal Kaynak Suyu 1,5 L | MİKTAR : 2.00 ADET", device.Run("tap Liste"));
+            }
+        }
+
+        [Fact]
+        public void A_bank_in_another_currency_sets_the_document_currency_and_a_general_discount_goes_back_to_zero()
+        {
+            using (var device = new Device())
+            {
+                device.StartSession("demo");
+                device.Run("tap FATURA", "tap SATIŞ FATURASI", "row lstCustomerCard 120.01.002", "tap Toplam", "pick PickerOpenOrClose 2-Bankadan Kapanacak", "pick PickerCashBank Garanti BBVA Levent USD Hesabı");
+                Add(device, "ST001", "3");
+                device.Run("tap Toplam", "tap MENÜ", "tap stackGeneralDiscount", "type txtDiscrate1 5", "tap btnCalculateDiscount");
+                Assert.Contains("label: İNDİRİM TOPLAMI\nlabel: 0.00", device.Run("tap stackGeneralDiscount", "type txtDiscrate1 0", "tap btnCalculateDiscount"));
+                Assert.Contains("entry txtDiscrate1: 0.00", device.Run("tap stackGeneralDiscount"));
+                Assert.Contains("toast: Fiş başarıyla kaydedildi", device.Run("tap btnClose", "tap stackSave", "answer Kaydet"));
+                var fiche = Stored(device, 1, "120.01.002");
+                Assert.Equal((1, "USD"), (fiche.DOCUMENT_CURRENCY_NO, fiche.DOCUMENT_CURRENCY_CODE));
+            }
+        }
     }
 }
