@@ -235,99 +235,97 @@ namespace SoldaVel.Mobile.SQLiteManager.Customer
 
         Task<IList<eCustomerCardDefination>> customerCardListWithRoot()
         {
+            return Task.Run(() =>
             {
-                return Task.Run(() =>
+                IList<eCustomerCardDefination> unitCardnames = null;
+                List<eRoot> rootList;
+                using (var rota = new RotaLocalDB())
                 {
-                    IList<eCustomerCardDefination> unitCardnames = null;
-                    List<eRoot> rootList;
-                    using (var rota = new RotaLocalDB())
-                    {
-                        rootList = rota.GetRootList(DateTime.Now.Date);
-                    }
-                    if (rootList == null || rootList.Count == 0)
-                    {
-                        return unitCardnames;
-                    }
+                    rootList = rota.GetRootList(DateTime.Now.Date);
+                }
+                if (rootList == null || rootList.Count == 0)
+                {
+                    return unitCardnames;
+                }
 
-                    rootList = rootList.OrderBy(f => f.OrderNumber).ToList();
-                    List<string> customerCodes = new List<string>();
-                    if (sData.ActiveUser.AuthorizationDetail.OrderRootTracking)
+                rootList = rootList.OrderBy(f => f.OrderNumber).ToList();
+                List<string> customerCodes = new List<string>();
+                if (sData.ActiveUser.AuthorizationDetail.OrderRootTracking)
+                {
+                    var visitedCustomers = rootList.Where(c => c.isCompleted).OrderBy(c => c.OrderNumber).ToList();
+                    if (visitedCustomers == null || visitedCustomers.Count == 0)
                     {
-                        var visitedCustomers = rootList.Where(c => c.isCompleted).OrderBy(c => c.OrderNumber).ToList();
-                        if (visitedCustomers == null || visitedCustomers.Count == 0)
+                        Model.Rota.eRoot startPos = rootList.FirstOrDefault(z => z.OrderNumber == 1);
+                        if (startPos == null)
                         {
-                            Model.Rota.eRoot startPos = rootList.FirstOrDefault(z => z.OrderNumber == 1);
-                            if (startPos == null)
-                            {
-                                return unitCardnames;
-                            }
-
-                            customerCodes.Add(startPos.CustomerCode);
+                            return unitCardnames;
                         }
-                        else
-                        {
-                            for (int i = 0; i < visitedCustomers.Count; i++)
-                            {
-                                eRoot customer = visitedCustomers[i];
-                                customerCodes.Add(customer.CustomerCode);
-                            }
 
-                            Model.Rota.eRoot nextVisitCustomer =
-                                rootList.FirstOrDefault(z => z.OrderNumber == visitedCustomers.Count + 1);
-                            if (nextVisitCustomer != null)
-                            {
-                                customerCodes.Add(nextVisitCustomer.CustomerCode);
-                            }
-                        }
+                        customerCodes.Add(startPos.CustomerCode);
                     }
                     else
                     {
-                        IGrouping<string, Model.Rota.eRoot>[] customers = rootList.GroupBy(f => f.CustomerCode).ToArray();
-                        if (customers != null && customers.Length != 0)
+                        for (int i = 0; i < visitedCustomers.Count; i++)
                         {
-                            for (int i = 0; i < customers.Length; i++)
-                            {
-                                customerCodes.Add(customers[i].Key);
-                            }
+                            eRoot customer = visitedCustomers[i];
+                            customerCodes.Add(customer.CustomerCode);
+                        }
+
+                        Model.Rota.eRoot nextVisitCustomer =
+                            rootList.FirstOrDefault(z => z.OrderNumber == visitedCustomers.Count + 1);
+                        if (nextVisitCustomer != null)
+                        {
+                            customerCodes.Add(nextVisitCustomer.CustomerCode);
                         }
                     }
-
-                    if (customerCodes == null || customerCodes.Count == 0)
+                }
+                else
+                {
+                    IGrouping<string, Model.Rota.eRoot>[] customers = rootList.GroupBy(f => f.CustomerCode).ToArray();
+                    if (customers != null && customers.Length != 0)
                     {
-                        return unitCardnames;
-                    }
-
-                    string itemList = "";
-                    for (int i = 0; i < customerCodes.Count; i++)
-                    {
-                        itemList = itemList + "?,";
-                    }
-
-                    itemList = itemList.Substring(0, itemList.Length - 1);
-
-                    var query = "SELECT * FROM eCustomerCardDefination " +
-                                " WHERE CODE IN(" + itemList + ")";
-
-                    lock (locker)
-                    {
-                        unitCardnames = this._sqLiteConnection.Query<eCustomerCardDefination>(query, customerCodes.Cast<object>().ToArray());
-                    }
-
-                    if (unitCardnames != null && unitCardnames.Count > 0)
-                    {
-                        if (sData.ActiveUser.AuthorizationDetail.OrderRootTracking)
+                        for (int i = 0; i < customers.Length; i++)
                         {
-                            unitCardnames = this.ReOrderRootList(rootList, unitCardnames.ToList(), true);
-                        }
-                        else
-                        {
-                            unitCardnames = this.ReOrderRootList(rootList, unitCardnames.ToList(), false);
+                            customerCodes.Add(customers[i].Key);
                         }
                     }
+                }
 
+                if (customerCodes == null || customerCodes.Count == 0)
+                {
                     return unitCardnames;
-                });
-            }
+                }
+
+                string itemList = "";
+                for (int i = 0; i < customerCodes.Count; i++)
+                {
+                    itemList = itemList + "?,";
+                }
+
+                itemList = itemList.Substring(0, itemList.Length - 1);
+
+                var query = "SELECT * FROM eCustomerCardDefination " +
+                            " WHERE CODE IN(" + itemList + ")";
+
+                lock (locker)
+                {
+                    unitCardnames = this._sqLiteConnection.Query<eCustomerCardDefination>(query, customerCodes.Cast<object>().ToArray());
+                }
+
+                if (unitCardnames != null && unitCardnames.Count > 0)
+                {
+                    if (sData.ActiveUser.AuthorizationDetail.OrderRootTracking)
+                    {
+                        unitCardnames = this.ReOrderRootList(rootList, unitCardnames.ToList(), true);
+                    }
+                    else
+                    {
+                        unitCardnames = this.ReOrderRootList(rootList, unitCardnames.ToList(), false);
+                    }
+                }
+
+                return unitCardnames;
+            });
         }
 
         private List<eCustomerCardDefination> ReOrderRootList(List<eRoot> rootList, List<eCustomerCardDefination> customerList, Boolean orderRoot)
