@@ -69,7 +69,7 @@ namespace SoldaVel.Tests
         }
 
         [Fact]
-        public void A_delivery_saved_offline_waits_under_untransferred_deliveries()
+        public void A_delivery_saved_offline_waits_under_untransferred_deliveries_and_is_sent_once()
         {
             using (var device = new Device())
             {
@@ -85,6 +85,11 @@ namespace SoldaVel.Tests
                 Assert.Contains("Cari Ünvan : " + order.CUSTOMERNAME, screen);
                 screen = device.Run("row lstFicheList 0", "answer İncele");
                 Assert.Contains("Kod : " + lines[0].STOCK_CODE, screen);
+
+                device.StartServer();
+                screen = device.Run("back", "back", "back", "tap GÜNCELLEME", "tap CİHAZDAKİ VERİLERİ GÖNDER", "tap SİPARİŞ TESLİMAT FİŞLERİ ( 1 )", "answer Transfer Et");
+                Assert.Contains("toast: Fiş transfer işlemi başarıyla tamamlandı.", screen);
+                Assert.Contains("SİPARİŞ TESLİMAT FİŞLERİ ( 0 )", device.Run("back", "tap CİHAZDAKİ VERİLERİ GÖNDER"));
             }
         }
 

@@ -379,6 +379,7 @@ namespace SoldaVel.Mobile.Views.Transfer
         }
         async Task DeliveryFicheTransfer()
         {
+            using (var DeliveryDB = new OrderDeliveryLocalDB())
             using (var cCard = new wCustomerManager())
             using (var service = new FicheService())
             using (var fm = new wFicheManager())
@@ -421,10 +422,12 @@ namespace SoldaVel.Mobile.Views.Transfer
                                         ficheTemp.DORLARIA_REC_REFNO = deserializeTempFiche.DORLARIA_REC_REFNO;
                                         ficheTemp.DOCUMENT_NUMBER = deserializeTempFiche.DOCUMENT_NUMBER;
                                         ficheTemp.TIME = deserializeTempFiche.TIME;
+                                        DeliveryDB.UpdateFiche(ficheTemp, out eOperationResult<eTempFiche> updateResult);
                                     }
                                     else
                                     {
                                         Fiche.FicheHeader.TRANSFER_ERROR = saveResult.Message;
+                                        DeliveryDB.UpdateFiche(Fiche.FicheHeader, out eOperationResult<eTempFiche> updateResult);
                                         hasError = true;
                                         await DisplayAlert("HATA !.", $"CARİ : {Fiche.FicheHeader.CUSTOMERNAME}" + "\nHATA : " + saveResult.Message, "Tamam");
                                     }
