@@ -137,6 +137,12 @@ namespace SoldaVel.Mobile.Views.Report
 				return;
 			}
 
+			if (pickerSourceCompany.SelectedItem == null || pickerUsers.SelectedItem == null)
+			{
+				sData.ShortMessage("İşlem başarısız.");
+				return;
+			}
+
 			using (var lorlarix = new lorlarixLocalDB())
 			{
 				var lstCompanies = lorlarix.geti2bMobileCompany();
