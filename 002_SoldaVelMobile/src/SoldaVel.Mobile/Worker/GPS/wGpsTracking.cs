@@ -3,6 +3,7 @@ using SoldaVel.Mobile.Model.GPS;
 using SoldaVel.Mobile.Services.User;
 using SoldaVel.Mobile.SQLiteManager.GPS;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -32,7 +33,14 @@ namespace SoldaVel.Mobile.Worker.GPS
 
                 await Task.Delay(50);
 
-                var placemarks = await Geocoding.GetPlacemarksAsync(position.Latitude, position.Longitude);
+                IEnumerable<Placemark> placemarks = null;
+                try
+                {
+                    placemarks = await Geocoding.GetPlacemarksAsync(position.Latitude, position.Longitude);
+                }
+                catch (Exception)
+                {
+                }
                 if (placemarks == null || placemarks.Count() == 0)
                     _GpsInfo.Address = "";
                 else
