@@ -355,6 +355,11 @@ namespace SoldaVel.Mobile.Views.Collection
         }
         private async Task LocalNetworkPrint(CCollectionModel item)
         {
+            if (PickerLocalPrinterList.SelectedItem == null)
+            {
+                await UserDialogs.Instance.AlertAsync("Lütfen Tüm Alanları Boş Bırakmayınız.");
+                return;
+            }
             var checkPageSize = CPrintService.GetPrinter().FirstOrDefault(w => w.Selected == true && w.PrintSize.Contains("58"));
             var checkTemplate = CTemplateService.BrandTemplatesBySelected.FirstOrDefault(w => w.Selected == true);
             if (checkTemplate == null)
